@@ -430,6 +430,30 @@ namespace MyNamespace
             z.C -= iL;
         }
 
+        public static void ShiftR(long iR, MultiF z)
+        {
+            int ii;
+            int i;
+
+            // Moves every digit i places down and raises C by i; the i low digits are dropped
+            // without rounding, and a shift of N or more leaves zero. A negative count is handed
+            // to ShiftL.
+            if (iR == 0) return;
+            if (iR < 0) { ShiftL(-iR, z); return; }
+            if (iR >= z.N) { ClearF(z); return; }
+            i = (int)iR;
+
+            for (ii = 0; ii < z.N - i; ii++) z.V[ii] = z.V[ii + i];
+            for (ii = z.N - i; ii < z.N; ii++) z.V[ii] = 0;
+            z.N -= i;
+            if (z.C > long.MaxValue - iR)
+            {
+                ClearF(z);// Clear if overflow
+                return;
+            }
+            z.C += iR;
+        }
+
         // REGION "Mul, Add, Div..."
         public static void RAddF(MultiF x, MultiF z)
         {

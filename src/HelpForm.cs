@@ -1,0 +1,12 @@
+/* STUB: generated placeholder, to be replaced by the real implementation */
+using System;
+using System.Windows.Forms;
+
+namespace MyNamespace
+{
+	public class HelpForm : System.Windows.Forms.Form
+	{
+		public HelpForm() { }
+		public void Help() { }
+	}
+}
