@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MyNamespace.Tests
+{
+	/// <summary>
+	/// Opens the program the way it joins itself: a StartupForm, a RunForm, Run, then Calculate
+	/// for each command, in a temporary folder of its own that is also the home folder.
+	/// </summary>
+	public sealed class Session : IDisposable
+	{
+		public readonly string Dir;
+		public readonly RunForm Form;
+		readonly string oldDir;
+		readonly StartupForm startup;
+
+		public Session(int digits = 1000, int commands = 1000, string command = "", params string[] files)
+		{
+			oldDir = Environment.CurrentDirectory;
+			Dir = Path.Combine(Path.GetTempPath(), "calctest-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Dir);
+			Directory.SetCurrentDirectory(Dir);
+			for (int i = 0; i + 1 < files.Length; i += 2) File.WriteAllText(files[i], files[i + 1]);
+			Common.homeDir = null; Common.selectPath = null;
+			Global.command = command; Global.parmsDone = command == "";
+			startup = new StartupForm();
+			Form = new RunForm();
+			Form.Show();
+			Form.Run(digits, commands, startup);
+		}
+
+		/// <summary>Runs one command as typed and returns what it added to the output box.</summary>
+		public string Run(string st)
+		{
+			int n = Global.runTextOut.Text.Length;
+			Form.Calculate(ref st);
+			return Global.runTextOut.Text.Substring(n);
+		}
+
+		public string Output { get { return Global.runTextOut.Text; } }
+
+		public void Dispose()
+		{
+			Common.running = false;
+			Form.Close();
+			Directory.SetCurrentDirectory(oldDir);
+			try { Directory.Delete(Dir, true); } catch (IOException) { }
+		}
+	}
+}
