@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -15,7 +17,7 @@ namespace MyNamespace.Tests
 		public readonly string Dir;
 		public readonly RunForm Form;
 		readonly string oldDir;
-		readonly StartupForm startup;
+		public readonly StartupForm Startup;
 
 		public Session(int digits = 1000, int commands = 1000, string command = "", params string[] files)
 		{
@@ -26,10 +28,10 @@ namespace MyNamespace.Tests
 			for (int i = 0; i + 1 < files.Length; i += 2) File.WriteAllText(files[i], files[i + 1]);
 			Common.homeDir = null; Common.selectPath = null;
 			Global.command = command; Global.parmsDone = command == "";
-			startup = new StartupForm();
+			Startup = new StartupForm();
 			Form = new RunForm();
 			Form.Show();
-			Form.Run(digits, commands, startup);
+			Form.Run(digits, commands, Startup);
 		}
 
 		/// <summary>Runs one command as typed and returns what it added to the output box.</summary>
@@ -41,6 +43,19 @@ namespace MyNamespace.Tests
 		}
 
 		public string Output { get { return Global.runTextOut.Text; } }
+
+		/// <summary>A control of a form, found by its designer name.</summary>
+		public static T Find<T>(Form form, string name) where T : Control
+		{
+			return (T)form.Controls.Find(name, true)[0];
+		}
+
+		/// <summary>Presses a key in the run window's input box, as its KeyDown handler sees it.</summary>
+		public void Key(Keys key)
+		{
+			typeof(RunForm).GetMethod("FunctionKeys", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(Form, new object[] { Global.runTextIn, new KeyEventArgs(key) });
+		}
 
 		public void Dispose()
 		{
