@@ -1059,10 +1059,10 @@ namespace MyNamespace
                   string st2;
                   st2 = Common.FileNm(ref st);
 
-                  st = stNm + ": " + st2; // Named path
+                  string nm = stNm + ": " + st2; // Named path
                   if (zI == 0)
-                  {Common.InitNAdd(1, st, out zI); }
-                  else { Common.nList[zI].Nm = st;}
+                  {Common.InitNAdd(1, nm, out zI); }
+                  else { Common.nList[zI].Nm = nm;}
                   if (!Common.quiet) {MultiID.WriteTDLn(Common.nList[zI].Nm);}
                   return;
 
@@ -2160,7 +2160,7 @@ namespace MyNamespace
 				MultiFD.DivF(E2n, Common.nList[tR], bBn);
 				bBn.S = nI.C == 0 && (nI.V[0] & 3) == 2; // Negative Euler number
 				SetToN(bBn, zI);
-				Common.LDelete(tR); Common.LDelete(t2);
+				Common.LDelete(t2); Common.LDelete(tR);
 			}
 			else // Euler sum for moderately small n
 			{
