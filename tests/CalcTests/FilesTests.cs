@@ -1,0 +1,250 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace MyNamespace.Tests
+{
+	/// <summary>
+	/// Files, Save All / Restore All, the command history and the log file, through the run
+	/// window. Every file a test reads exists, so the file dialog never opens.
+	/// </summary>
+	public class FilesTests
+	{
+		static string Cwd { get { return Environment.CurrentDirectory; } }
+
+		static string[] Hist()
+		{ // the history, oldest first
+			var h = new string[Common.cComs];
+			Array.Copy(Common.comHL, 1, h, 0, Common.cComs);
+			return h;
+		}
+
+		[Fact]
+		public void RunAndJRunFilesOfStatements()
+		{
+			using (var s = new Session(files: new[] { "t.XPC", "AA=6*7", "u.XPC", "BB=5+5" }))
+			{
+				s.Run("Run(\"t.XPC\")");
+				Assert.Contains("42", s.Run("AA"));
+				s.Run("XPCIn(\"u\")");
+				s.Run("J");
+				Assert.Contains("10", s.Run("BB"));
+			}
+		}
+
+		[Fact]
+		public void WriteNAndWWriteTheTop()
+		{
+			using (var s = new Session())
+			{
+				s.Run("42");
+				s.Run("WriteN(\"n.XPN\")");
+				string f = File.ReadAllText("n.XPN");
+				Assert.Contains("X = m.n E+1, m.n =", f);
+				Assert.Contains("4.2", f);
+				s.Run("XPNOut(\"w\")");
+				s.Run("7");
+				s.Run("W");
+				Assert.Contains("X = m.n E+0, m.n =", File.ReadAllText("w.XPN"));
+			}
+		}
+
+		[Fact]
+		public void ReadNAndIReadANumberBack()
+		{
+			using (var s = new Session(files: new[] { "a.XPN", "AB = m.n E+1, m.n =\n1.25\nE+1 (3)\n" }))
+			{
+				s.Run("ReadN(\"a.XPN\")");
+				Assert.Contains("12.5", s.Run("AB"));
+				// I reads into the top, from the name XPNIn set
+				s.Run("XPNIn(\"a\")");
+				s.Run("0");
+				s.Run("I");
+				Assert.Contains("12.5", s.Run("X"));
+			}
+		}
+
+		[Fact]
+		public void ChDirMovesTheCurrentFolder()
+		{
+			using (var s = new Session())
+			{
+				string sub = Path.Combine(s.Dir, "sub");
+				Directory.CreateDirectory(sub);
+				s.Run("ChDir(\"sub\")");
+				Assert.Equal(sub, Cwd);
+				s.Run("ChDir()");
+				Assert.Equal(s.Dir, Cwd);
+				s.Run("ChDir(\"nowhere\")");
+				Assert.Equal(s.Dir, Cwd);
+			}
+		}
+
+		[Fact]
+		public void SaveAllAndRestoreAll()
+		{
+			using (var s = new Session())
+			{
+				s.Run("X=3");
+				s.Run("AB=12.5");
+				s.Run("AB=");
+				s.Run("SetD(40)");
+				s.Run("Save");
+				s.Run("$");
+				s.Run("ClearHist");
+				s.Run("SetD(50)");
+				s.Run("Restore");
+				Assert.Equal(40, MultiID.maxDis);
+				Assert.Contains("AB=12.5", Hist());
+				Assert.Equal("AB", Common.nList[Common.iTop].Nm, true);
+				Assert.Contains("12.5", s.Run("AB"));
+				Assert.Contains("3", s.Run("X"));
+				// the settings alone: > and <; the history alone: ] and [
+				s.Run(">");
+				s.Run("SetD(50)");
+				s.Run("<");
+				Assert.Equal(40, MultiID.maxDis);
+				s.Run("]");
+				s.Run("ClearHist");
+				s.Run("[");
+				Assert.Contains("AB=12.5", Common.comHL);
+			}
+		}
+
+		[Fact]
+		public void HistoryStoresCommands()
+		{
+			using (var s = new Session(commands: 10))
+			{
+				s.Run("1+1");
+				s.Run("2+2");
+				s.Run("2+2");
+				Assert.Equal(2, Common.cComs);
+				Assert.Equal("2+2", Common.comHL[2]);
+				Assert.Equal(3, Common.iComs);
+				s.Run("SetC(3)");
+				Assert.Equal(3, Common.mComs);
+				Assert.Equal(new[] { "1+1", "2+2", "SetC(3)" }, Hist());
+				s.Run("ClearHist");
+				Assert.Equal(0, Common.cComs);
+			}
+		}
+
+		[Fact]
+		public void LoggingCopiesTheOutput()
+		{
+			using (var s = new Session())
+			{
+				string log = Path.Combine(s.Dir, Global.pName + "Log.txt");
+				s.Run("LogScreen(1)");
+				Assert.Equal("Logging Is On", Common.runCmdLog.Text);
+				s.Run("6*7");
+				s.Run("LogScreen(0)");
+				Assert.Equal("Logging Is Off", Common.runCmdLog.Text);
+				string f = File.ReadAllText(log);
+				Assert.Contains("42", f);
+				Assert.Contains("Closed", f);
+				s.Run("H");
+				Assert.True(MultiID.logg);
+				s.Run("ClearLog");
+				Assert.True(MultiID.logg);
+				s.Run("H");
+				Assert.Equal("Logging Is Off", Common.runCmdLog.Text);
+				Assert.DoesNotContain("42", File.ReadAllText(log));
+			}
+		}
+
+		[Fact]
+		public void HistoryFullDropsTheOldestUnprotected()
+		{
+			using (var s = new Session(commands: 3))
+			{
+				s.Run("1");
+				Common.comPF[1] = "#";
+				s.Run("2");
+				s.Run("3");
+				s.Run("4");
+				Assert.Equal(new[] { "1", "3", "4" }, Hist());
+				// all protected: the oldest goes
+				Common.comPF[2] = "#"; Common.comPF[3] = "#";
+				s.Run("5");
+				Assert.Equal(new[] { "3", "4", "5" }, Hist());
+				// shrinking follows the same rule
+				Common.comPF[1] = " ";
+				s.Run("SetC(2)");
+				Assert.Equal(new[] { "4", "SetC(2)" }, Hist());
+			}
+		}
+
+		[Fact]
+		public void ProtectedCommandsSurviveClearHistAndTheHistoryFile()
+		{
+			using (var s = new Session(commands: 10))
+			{
+				s.Run("1");
+				s.Run("2+\n3");
+				s.Run("4");
+				Common.comPF[2] = "#";
+				s.Run("]");
+				s.Run("ClearHist");
+				Assert.Equal(1, Common.cComs);
+				Assert.Equal("#", Common.comPF[1]);
+				s.Run("[");
+				Assert.Equal(new[] { "1", "2+ 3", "4", "]" }, Hist());
+				Assert.Equal("#", Common.comPF[2]);
+				Assert.Equal(5, Common.iComs);
+			}
+		}
+
+		[Fact]
+		public void FilesAreFoundHereThenInHome()
+		{
+			using (var s = new Session(files: new[] { "t.XPC", "AA=1" }))
+			{
+				Directory.CreateDirectory("sub");
+				File.WriteAllText("sub/t.XPC", "AA=2");
+				// Save All writes to home; Restore All from another folder finds it there
+				s.Run("ChDir(\"sub\")");
+				s.Run("Run(\"t.XPC\")");
+				Assert.Contains("2", s.Run("AA"));
+				s.Run("Save");
+				Assert.True(File.Exists(Path.Combine(s.Dir, "Restore.XPC")));
+				Assert.False(File.Exists("Restore.XPC"));
+				s.Run("$");
+				s.Run("Restore");
+				Assert.Equal(Path.Combine(s.Dir, "sub"), Cwd);
+				Assert.Contains("2", s.Run("AA"));
+				s.Run("ChDir()");
+				s.Run("Run(\"t.XPC\")");
+				Assert.Contains("1", s.Run("AA"));
+				// a missing number file is silent where the program looks for one itself
+				Assert.DoesNotContain("Pi.XPN", s.Run("P"));
+			}
+		}
+
+		[Fact]
+		public void NumberFileRoundTrip()
+		{
+			using (var s = new Session())
+			{
+				// base 10 with many digits, a sign and an exponent; base 16
+				s.Run("CD=-1/7*10^-50");
+				s.Run("CD=");
+				s.Run("WriteN(\"a.XPN\")");
+				s.Run("EF=CD");
+				s.Run("CD=0");
+				s.Run("ReadN(\"a\")");
+				Assert.Contains("X = 0", s.Run("CD-EF"));
+				s.Run("BaseO(16)");
+				s.Run("GH=255.5");
+				s.Run("GH=");
+				s.Run("WriteN(\"h.XPN\")");
+				s.Run("BaseO(10)");
+				Assert.Contains("Base(16)", File.ReadAllText("h.XPN"));
+				s.Run("GH=0");
+				s.Run("ReadN(\"h\")");
+				Assert.Contains("255.5", s.Run("GH"));
+			}
+		}
+	}
+}
