@@ -49,8 +49,7 @@ namespace MyNamespace
 			try
 			{
 				if (Path.IsPathRooted(fName)) {dirs = new string[] {""};}
-				else {dirs = new string[] {Environment.CurrentDirectory, homeDir,
-					Path.GetDirectoryName(typeof(Common).Assembly.Location)};}
+				else {dirs = new string[] {Environment.CurrentDirectory, homeDir, ProgramDir()};}
 				foreach (string d in dirs)
 				{
 					if (d == null) {continue;}
@@ -64,6 +63,11 @@ namespace MyNamespace
 			catch (Exception) {inF = null;}
 			return false;
 		} // End of procfunction OpenRead
+
+		private static string ProgramDir()
+		{ // The program's own folder, where AutoExec.XPC is shipped (CodeBase: Location may be a shadow copy)
+			return Path.GetDirectoryName(new Uri(typeof(Common).Assembly.CodeBase).LocalPath);
+		} // End of procfunction ProgramDir
 
 		public static void FixFName(ref string fName, string ext)
 		{ // Trim blanks and quotes; add "." + ext when the name has no extension
