@@ -12,6 +12,20 @@ namespace MyNamespace.Tests
 	{
 		static string Cwd { get { return Environment.CurrentDirectory; } }
 
+		static void Restart(Session s)
+		{ // $ clears the output box, so Session.Run cannot return what it added
+			string st = "$";
+			s.Form.Calculate(ref st);
+		}
+
+		static bool Found(string name)
+		{ // checked before the program looks, so a failed lookup fails here instead of opening the dialog
+			StreamReader r; string dir;
+			if (!Common.OpenRead(out r, name, out dir)) return false;
+			r.Close();
+			return true;
+		}
+
 		static string[] Hist()
 		{ // the history, oldest first
 			var h = new string[Common.cComs];
@@ -25,10 +39,10 @@ namespace MyNamespace.Tests
 			using (var s = new Session(files: new[] { "t.XPC", "AA=6*7", "u.XPC", "BB=5+5" }))
 			{
 				s.Run("Run(\"t.XPC\")");
-				Assert.Contains("42", s.Run("AA"));
+				Assert.Contains("AA = 42.0", s.Run("AA"));
 				s.Run("XPCIn(\"u\")");
 				s.Run("J");
-				Assert.Contains("10", s.Run("BB"));
+				Assert.Contains("BB = 10.0", s.Run("BB"));
 			}
 		}
 
@@ -41,7 +55,7 @@ namespace MyNamespace.Tests
 				s.Run("WriteN(\"n.XPN\")");
 				string f = File.ReadAllText("n.XPN");
 				Assert.Contains("X = m.n E+1, m.n =", f);
-				Assert.Contains("4.2", f);
+				Assert.Contains("4.\n2\nE+1 (2)", f.Replace("\r", ""));
 				s.Run("XPNOut(\"w\")");
 				s.Run("7");
 				s.Run("W");
@@ -55,12 +69,12 @@ namespace MyNamespace.Tests
 			using (var s = new Session(files: new[] { "a.XPN", "AB = m.n E+1, m.n =\n1.25\nE+1 (3)\n" }))
 			{
 				s.Run("ReadN(\"a.XPN\")");
-				Assert.Contains("12.5", s.Run("AB"));
+				Assert.Contains("X = 12.5", s.Run("AB"));
 				// I reads into the top, from the name XPNIn set
 				s.Run("XPNIn(\"a\")");
 				s.Run("0");
 				s.Run("I");
-				Assert.Contains("12.5", s.Run("X"));
+				Assert.Contains("X = 12.5", s.Run("X"));
 			}
 		}
 
@@ -90,15 +104,15 @@ namespace MyNamespace.Tests
 				s.Run("AB=");
 				s.Run("SetD(40)");
 				s.Run("Save");
-				s.Run("$");
+				Restart(s);
 				s.Run("ClearHist");
 				s.Run("SetD(50)");
 				s.Run("Restore");
 				Assert.Equal(40, MultiID.maxDis);
 				Assert.Contains("AB=12.5", Hist());
 				Assert.Equal("AB", Common.nList[Common.iTop].Nm, true);
-				Assert.Contains("12.5", s.Run("AB"));
-				Assert.Contains("3", s.Run("X"));
+				Assert.Contains("AB = 12.5", s.Run("AB"));
+				Assert.Contains("AB = 3.0", s.Run("X"));
 				// the settings alone: > and <; the history alone: ] and [
 				s.Run(">");
 				s.Run("SetD(50)");
@@ -142,7 +156,8 @@ namespace MyNamespace.Tests
 				s.Run("LogScreen(0)");
 				Assert.Equal("Logging Is Off", Common.runCmdLog.Text);
 				string f = File.ReadAllText(log);
-				Assert.Contains("42", f);
+				Assert.Contains("X = 42.0", f);
+				Assert.Contains("Opened", f);
 				Assert.Contains("Closed", f);
 				s.Run("H");
 				Assert.True(MultiID.logg);
@@ -150,7 +165,7 @@ namespace MyNamespace.Tests
 				Assert.True(MultiID.logg);
 				s.Run("H");
 				Assert.Equal("Logging Is Off", Common.runCmdLog.Text);
-				Assert.DoesNotContain("42", File.ReadAllText(log));
+				Assert.DoesNotContain("6*7", File.ReadAllText(log));
 			}
 		}
 
@@ -206,17 +221,18 @@ namespace MyNamespace.Tests
 				// Save All writes to home; Restore All from another folder finds it there
 				s.Run("ChDir(\"sub\")");
 				s.Run("Run(\"t.XPC\")");
-				Assert.Contains("2", s.Run("AA"));
+				Assert.Contains("AA = 2.0", s.Run("AA"));
 				s.Run("Save");
 				Assert.True(File.Exists(Path.Combine(s.Dir, "Restore.XPC")));
 				Assert.False(File.Exists("Restore.XPC"));
-				s.Run("$");
+				Restart(s);
+				Assert.True(Found("Config.XPC") && Found("Restore.XPC") && Found("Save0000.XPN"));
 				s.Run("Restore");
 				Assert.Equal(Path.Combine(s.Dir, "sub"), Cwd);
-				Assert.Contains("2", s.Run("AA"));
+				Assert.Contains("AA = 2.0", s.Run("AA"));
 				s.Run("ChDir()");
 				s.Run("Run(\"t.XPC\")");
-				Assert.Contains("1", s.Run("AA"));
+				Assert.Contains("AA = 1.0", s.Run("AA"));
 				// a missing number file is silent where the program looks for one itself
 				Assert.DoesNotContain("Pi.XPN", s.Run("P"));
 			}
@@ -234,7 +250,7 @@ namespace MyNamespace.Tests
 				s.Run("EF=CD");
 				s.Run("CD=0");
 				s.Run("ReadN(\"a\")");
-				Assert.Contains("X = 0", s.Run("CD-EF"));
+				Assert.Contains("CD = 0.0", s.Run("CD-EF"));
 				s.Run("BaseO(16)");
 				s.Run("GH=255.5");
 				s.Run("GH=");
@@ -243,7 +259,7 @@ namespace MyNamespace.Tests
 				Assert.Contains("Base(16)", File.ReadAllText("h.XPN"));
 				s.Run("GH=0");
 				s.Run("ReadN(\"h\")");
-				Assert.Contains("255.5", s.Run("GH"));
+				Assert.Contains("GH = 255.5", s.Run("GH"));
 			}
 		}
 	}
