@@ -41,7 +41,7 @@ namespace MyNamespace.Tests
 		static void Reset()
 		{
 			MultiID.baseI = 10; MultiID.baseO = 10; MultiID.muDpG = 5;
-			MultiID.muErr = false; MultiID.muErrRep = true;
+			MultiID.muErr = false; MultiID.muErrRep = true; MultiID.muAbort = false;
 			MultiID.outS = null; MultiID.logg = false; MultiID.outL = null;
 		}
 
@@ -148,6 +148,23 @@ namespace MyNamespace.Tests
 			z = Num("99999999999999999999999999999999");
 			MultiID.RSqRtSI(z);
 			Assert.Equal("9999999999999999", Str(z));
+		}
+
+		[Fact]
+		public void InterruptTurnsAbortRequestIntoMuAbort()
+		{
+			Reset();
+			MultiID.statReq = true; MultiID.statReq2 = true; MultiID.abortCalc = true;
+			MultiID.MuInterrupt();
+			Assert.True(MultiID.muAbort);
+			Assert.False(MultiID.abortCalc);
+			Assert.True(MultiID.statReq && MultiID.statReq2); // left for the loops that answer them
+			MultiID.statReq = false; MultiID.statReq2 = false; MultiID.muAbort = false;
+			// A pause moves time0 forward and so is taken out of TimerF.
+			double t = MultiID.TimerF();
+			MultiID.time0 += 100;
+			Assert.True(MultiID.TimerF() < t - 99);
+			MultiID.time0 -= 100;
 		}
 
 		[Theory]
