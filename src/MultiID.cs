@@ -79,7 +79,7 @@ namespace MyNamespace
 		{ // makes room for m digits in z, keeping the digits in use
 			if (z.V != null && z.M >= m) return;
 			int[] v = new int[m + 1];
-			if (z.V != null) Array.Copy(z.V, v, Math.Min(Math.Max(z.N, 0), Math.Min(z.V.Length, m + 1)));
+			if (z.V != null && z.N > 0) Array.Copy(z.V, v, Math.Min(z.N, Math.Min(z.V.Length, m + 1)));
 			z.V = v; z.M = m;
 		}
 
