@@ -8,8 +8,8 @@ namespace MyNamespace.Tests
 		[Fact]
 		public void ForcedTransformPrintsSchoolbookDigits()
 		{
-			// EE*Pi multiplies two numbers, 3^3000 squares (XISquare) and multiplies
-			string[] ex = { "EE*Pi", "3^3000" };
+			// 3^3000 squares (XISquare) and multiplies, Exp(1)*X multiplies two numbers
+			string[] ex = { "3^3000", "Exp(1)*X" };
 			using (var s = new Session())
 			{
 				s.Run("1000 M");
@@ -58,6 +58,7 @@ namespace MyNamespace.Tests
 		public void ConvolutionCarriesIntoTopCell(int xN, int yN, bool square, bool random)
 		{
 			Assert.Equal(8, MultiID.muDMax);
+			MultiID.muAbort = false; // a closed session leaves it set
 			long b = MultiID.baseMr;
 			var rnd = new Random(xN);
 			long[] x = new long[xN], y = new long[yN];
