@@ -361,13 +361,14 @@ namespace MyNamespace
 			int resSav;
 			string f, fName, before;
 			char ch;
-			DelNPBls(ref st, 0);
+			st = st.Trim(' ');
 			while (st != "" && !MultiID.muAbort)
 			{
 				MultiID.muErr = false;
 				before = st; ch = char.ToUpper(st[0]); resSav = 0; fName = "";
 				f = GetField(ref st);
-				if (Calc.AProcedure(ref st, ref resSav, ref fName))
+				if (st == "!") {Calc.Primitive(ref st, iTop); show = true;} // factorial; '!' before a factor is Not
+				else if (Calc.AProcedure(ref st, ref resSav, ref fName))
 				{
 					if (f != "WRITE" && f != "WRITELN" && f != "PRI") {show = true;}
 					if (resSav != 0) {Calc.ChkResSav(resSav, fName);}
