@@ -15,6 +15,7 @@ namespace MyNamespace.Tests
 			var f = new StartupForm();
 			try
 			{
+				f.Show();
 				Assert.Contains(Global.name1, Session.Find<RichTextBox>(f, "richTextIntro").Text);
 				var digits = Session.Find<TextBox>(f, "textBoxMaxDigits");
 				var coms = Session.Find<TextBox>(f, "textBoxMaxCommands");
