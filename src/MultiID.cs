@@ -63,6 +63,7 @@ namespace MyNamespace
 			muUnderflow = false;
 			nDone = 0;
 			nToGo = 0;
+			baseI = 10; // MultiFD's constants, built next, are read in base 10
 			if (fMB == null) fMB = NewSI(1);
 		}
 
