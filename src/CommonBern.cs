@@ -168,10 +168,9 @@ namespace MyNamespace
 
 		// [********** Priority **********]
 		public static void SetPriority(int p)
-		{ // -3 idle .. 0 normal .. 3 high, with the thread raised or lowered for 3 and -2
+		{ // p in -3..3: idle .. normal .. high, the thread raised for 3 and lowered for -2
 			ProcessPriorityClass[] pC = {ProcessPriorityClass.Idle, ProcessPriorityClass.BelowNormal, ProcessPriorityClass.BelowNormal,
 				ProcessPriorityClass.Normal, ProcessPriorityClass.AboveNormal, ProcessPriorityClass.High, ProcessPriorityClass.High};
-			p = Math.Max(-3, Math.Min(3, p));
 			try
 			{
 				Process.GetCurrentProcess().PriorityClass = pC[p + 3];
