@@ -63,6 +63,7 @@ namespace MyNamespace
 			muUnderflow = false;
 			nDone = 0;
 			nToGo = 0;
+			baseI = 10; // MultiFD's constants, built next, are read in base 10
 			if (fMB == null) fMB = NewSI(1);
 		}
 
@@ -79,7 +80,7 @@ namespace MyNamespace
 		{ // makes room for m digits in z, keeping the digits in use
 			if (z.V != null && z.M >= m) return;
 			int[] v = new int[m + 1];
-			if (z.V != null) Array.Copy(z.V, v, Math.Min(Math.Max(z.N, 0), Math.Min(z.V.Length, m + 1)));
+			if (z.V != null && z.N > 0) Array.Copy(z.V, v, Math.Min(z.N, Math.Min(z.V.Length, m + 1)));
 			z.V = v; z.M = m;
 		}
 
