@@ -39,7 +39,7 @@ namespace MyNamespace.Tests
 		{
 			int n = Global.runTextOut.Text.Length;
 			Form.Calculate(ref st);
-			return Global.runTextOut.Text.Substring(n);
+			return Global.runTextOut.Text.Substring(Math.Min(n, Global.runTextOut.Text.Length));
 		}
 
 		public string Output { get { return Global.runTextOut.Text; } }
