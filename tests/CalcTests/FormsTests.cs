@@ -39,64 +39,55 @@ namespace MyNamespace.Tests
 		[Fact]
 		public void HelpWindowsAreCountedOnceEach()
 		{
-			var run = new RunForm(); // only for Global.runTextIn, which RunForm.HelpForm focuses
-			Global.runFormUp = true;
-			int h0 = Global.helpUp = 0;
-			try
+			int h0 = Global.helpUp;
+			HelpForm last;
+			using (var s = new Session(100))
 			{
-				for (int i = 0; i < 4; i++) RunForm.HelpForm();
+				s.Key(Keys.F1); s.Run("?"); s.Key(Keys.F1);
+				s.Key(Keys.F1); // a fourth is refused
 				HelpForm[] open = Open<HelpForm>();
 				Assert.Equal(3, open.Length);
-				Assert.Equal(3, Global.helpUp);
+				Assert.Equal(h0 + 3, Global.helpUp);
 				string text = Session.Find<RichTextBox>(open[0], "richTextHelp").Text;
 				Assert.Equal(Global.title + " - Help", open[0].Text);
-				foreach (string s in new[] { "If expr Then statements [Else statements]", "Goto label", "name=    ",
+				foreach (string t in new[] { "If expr Then statements [Else statements]", "Goto label", "name=    ",
 					"Echo On, Echo Off", "LERCH(x's'a)", "POLYLOG(s'x)", "XPNOut(\"f\")", "ScientificN(n)", "GenEuler(n)",
-					"Ctrl+F9", "PageDown", "Insert", "Config.XPC", "AutoExec.XPC" })
-					Assert.Contains(s, text);
+					"Ctrl+F9", "PageDown", "Insert", "Config.XPC", "CalcHist.txt" })
+					Assert.Contains(t, text);
 
+				// Exit, Esc and closing each count a window off once.
 				Menu(open[0], "menuItemExit").PerformClick();
-				Assert.Equal(2, Global.helpUp);
+				Assert.Equal(h0 + 2, Global.helpUp);
 				Call(open[1], "richTextHelp_KeyDown", new KeyEventArgs(Keys.Escape));
-				Assert.Equal(1, Global.helpUp);
+				Assert.Equal(h0 + 1, Global.helpUp);
 				open[2].Close();
-				Assert.Equal(0, Global.helpUp);
-				Assert.True(open.All(f => f.IsDisposed));
-
-				// The timer closes a help window once the run window is gone, and counts it off once.
-				RunForm.HelpForm();
-				HelpForm last = Open<HelpForm>().Single();
-				Global.runFormUp = false;
-				Pump(800);
-				Assert.True(last.IsDisposed);
 				Assert.Equal(h0, Global.helpUp);
+				Assert.True(open.All(f => f.IsDisposed));
+				s.Key(Keys.F1);
+				last = Open<HelpForm>().Single();
 			}
-			finally { Global.runFormUp = false; run.Dispose(); }
+			// The timer closes a help window once the run window is gone.
+			Pump(800);
+			Assert.True(last.IsDisposed);
+			Assert.Equal(h0, Global.helpUp);
 		}
 
 		[Fact]
 		public void ConfigWindowShowsSettingsAndKeepsItsFlag()
 		{
-			Global.runFormUp = true;
-			Common.configUp = false;
-			Common.nList = new MultiN[3];
-			Common.nList[1] = new MultiN(1, "X"); Common.nList[2] = new MultiN(1, "File: nums.XPN");
-			Common.iTop = 1; Common.comI = 2; Common.lrnL = 0; Calc.xPCIn = 0;
-			Calc.fMC = 7; MultiID.muDMax = 8; MultiID.baseO = 10; MultiFD.fRound = 0; Calc.degMode = false;
-			Common.homeDir = "/calc/home";
-			var f = new ConfigForm();
-			try
+			ConfigForm f;
+			using (var s = new Session(100))
 			{
-				f.Show(); f.Config();
+				foreach (string c in new[] { "60 M", "V", "E", "\"nums\"", "y=2" }) s.Run(c);
+				s.Key(Keys.F6);
+				f = Open<ConfigForm>().Single();
 				Assert.True(Common.configUp);
 				Assert.Equal(Global.title + " - Configuration", f.Text);
 				var box = Session.Find<RichTextBox>(f, "richTextConfig");
-				Assert.Contains(Line("Working digits (n M)", "56"), box.Text);
-				Assert.Contains("V (truncate)", box.Text);
-				Assert.Contains("E (radians)", box.Text);
-				Assert.Contains(Line("Note (\"name\")", "nums.XPN"), box.Text);
-				Assert.Contains(Line("Code file (XPCIn)", "(none)"), box.Text);
-				Assert.Contains(Line("Home folder", "/calc/home"), box.Text);
+				foreach (string t in new[] { Line("Working digits (n M)", "64"), Line("Rounding (U, V)", "V (truncate)"),
+					Line("Angles (D, E)", "E (radians)"), Line("Note (\"name\")", "nums"), Line("Code file (XPCIn)", "(none)"),
+					Line("Top entry (name=)", "y"), Line("Current folder (ChDir)", s.Dir), Line("Home folder", s.Dir) })
+					Assert.Contains(t, box.Text);
 
 				// A second window is refused while the first is up.
 				var g = new ConfigForm();
@@ -104,25 +95,21 @@ namespace MyNamespace.Tests
 				Assert.True(g.IsDisposed);
 				Assert.True(Common.configUp);
 
-				// Refresh reads the fields again.
-				MultiID.baseO = 16; Common.iTop = 2;
+				// Refresh reads the settings again.
+				s.Run("X=");
 				Menu(f, "menuItemRefresh").PerformClick();
-				Assert.Contains(Line("BaseO", "16"), box.Text);
-				Assert.Contains(Line("Top entry (name=)", "File: nums.XPN"), box.Text);
+				Assert.Contains(Line("Top entry (name=)", "X"), box.Text);
 
 				Call(f, "richTextConfig_KeyDown", new KeyEventArgs(Keys.Escape));
 				Assert.True(f.IsDisposed);
 				Assert.False(Common.configUp);
-
-				// Closed by the timer once the run window is gone.
-				f = new ConfigForm();
-				f.Show(); f.Config();
-				Global.runFormUp = false;
-				Pump(800);
-				Assert.True(f.IsDisposed);
-				Assert.False(Common.configUp);
+				s.Key(Keys.F6);
+				f = Open<ConfigForm>().Single();
 			}
-			finally { Global.runFormUp = false; Common.configUp = false; f.Dispose(); }
+			// Closed by the timer once the run window is gone.
+			Pump(800);
+			Assert.True(f.IsDisposed);
+			Assert.False(Common.configUp);
 		}
 
 		[Fact]
