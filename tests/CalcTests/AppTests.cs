@@ -49,6 +49,7 @@ namespace MyNamespace.Tests
 			{
 				Assert.Contains("Command line was:  t.XPC 2+3", s.Output);
 				Assert.Contains("42", s.Output);
+				Assert.False(Common.running);
 				Assert.Contains("X = 5", s.Output);
 				Assert.Equal("Run(\"t.XPC\") 2+3", Common.comHL[1]);
 			}
