@@ -294,7 +294,7 @@ namespace MyNamespace
                         else 
                         {limEuler = 2*((int)(tF/2));} // Maximum needed Euler number
 
-			MultiID.ADiag("Max Euler number to store = B(" + limEuler + ")" );
+			MultiID.ADiag("Max Euler number to store = E(" + limEuler + ")" );
 
 			return;
                 } // End of procedure CheckNMax
@@ -828,7 +828,7 @@ namespace MyNamespace
 
 					DoDigits(ref zI, ref tI, ref d, ref c, ref zND, ref xPt, ref st);
 
-					if (!xPt && st[0] == '.') // Decimal dot ('.')
+					if (!xPt && st != "" && st[0] == '.') // Decimal dot ('.')
 					{xPt = true; zND = true; MultiID.Delete(ref st, 0, 1);
 					 DoDigits(ref zI, ref tI, ref d, ref c, ref zND, ref xPt, ref st);}
 

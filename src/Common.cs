@@ -374,7 +374,7 @@ namespace MyNamespace
 					if (resSav != 0) {Calc.ChkResSav(resSav, fName);}
 				}
 				else if (Calc.Assignment(ref st, ref iTop)) {show = true;} // x= makes x the top
-				else if (Calc.Expression(ref st, iTop)) {show = true;}
+				else if (ExpressionTop(ref st)) {show = true;}
 				else if (Calc.Primitive(ref st, iTop)) {if ("Z?\"".IndexOf(ch) < 0) {show = true;}}
 				else {ReportSin("Unknown command: |", ref st);}
 				if (st != "" && st == before) {ReportSin("Unknown command: |", ref st);} // nothing was read
@@ -382,6 +382,16 @@ namespace MyNamespace
 				MultiID.MuInterrupt();
 			}
 			return show;
+		}
+
+		static bool ExpressionTop(ref string st)
+		{ // evaluates into a temporary; the top takes it only when it parsed with no new syntax error
+			int tI, n0 = nSin;
+			InitNAdd(1, "ExpressionTop-tI", out tI);
+			bool ok = Calc.Expression(ref st, tI);
+			if (ok && nSin == n0) {Calc.SetToII(tI, iTop);}
+			LDelete(tI);
+			return ok;
 		}
 
 		static bool RunIf(string st)

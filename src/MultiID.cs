@@ -569,6 +569,7 @@ namespace MyNamespace
 				un[j + n] = (int)t;
 				q[j] = (int)qh;
 				MuInterrupt();
+				if (muAbort) { q = new int[1]; r = new int[n]; return; } // an abort gives zero at once
 			}
 			// The remainder is what is left in un, divided by f again.
 			r = new int[n];

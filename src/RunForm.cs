@@ -1084,11 +1084,13 @@ namespace MyNamespace
 			// letter is typed normally.
 			if (e.KeyCode == System.Windows.Forms.Keys.Z) //Ctrl+z-Restore All
 				if ( System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Control )	{
+			    e.Handled = true; e.SuppressKeyPress = true; // Mono's own Undo would follow and fail
 			    buttonRestoreAll_Click(sender, e);
 				return;
 			}	    
 			if (e.KeyCode == System.Windows.Forms.Keys.S) //Ctrl+s-Save All
 				if ( System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Control )	{
+				e.Handled = true; e.SuppressKeyPress = true;
 				buttonSaveAll_Click(sender, e);
 				return;
 			}

@@ -364,7 +364,12 @@ namespace MyNamespace
 		private void timerStartup_Tick(object sender, System.EventArgs e)
 		{
 			if(startupTicks > 0) startupTicks++;
-			if(Global.runFormUp) Hide();
+			if(Global.runFormUp && Visible)
+			   { // shown by Application.Run after a command-line start: the run window takes the keys
+				Hide();
+				Global.objRunForm.Activate();
+				Global.runTextIn.Focus();
+			   }
 			if(startupTicks > 100) timerStartup.Enabled = false;
 		}
 

@@ -52,6 +52,12 @@ namespace MyNamespace.Tests
 				Assert.False(Common.running);
 				Assert.Contains("X = 5", s.Output);
 				Assert.Equal("Run(\"t.XPC\") 2+3", Common.comHL[1]);
+				// Application.Run shows the start window; its timer hides it and hands the keys on
+				s.Startup.Show();
+				typeof(StartupForm).GetMethod("timerStartup_Tick", BindingFlags.NonPublic | BindingFlags.Instance)
+					.Invoke(s.Startup, new object[] { null, System.EventArgs.Empty });
+				Assert.False(s.Startup.Visible);
+				Assert.True(Global.runTextIn.Focused);
 			}
 			using (var s = new Session(100, 100, " 2+3"))
 				Assert.Contains("X = 5", s.Output);

@@ -66,10 +66,12 @@ namespace MyNamespace.Tests
 		[Fact]
 		public void ReadNAndIReadANumberBack()
 		{
-			using (var s = new Session(files: new[] { "a.XPN", "AB = m.n E+1, m.n =\n1.25\nE+1 (3)\n" }))
+			using (var s = new Session(files: new[] { "a.XPN", "AB = m.n E+1, m.n =\n1.25\nE+1 (3)\n", "b.XPN", "A = 123\n" }))
 			{
 				s.Run("ReadN(\"a.XPN\")");
 				Assert.Contains("X = 12.5", s.Run("AB"));
+				Assert.DoesNotContain("Error", s.Run("ReadN(\"b\")")); // digits to the end of the line
+				Assert.Contains("X = 123.0", s.Run("A"));
 				// I reads into the top, from the name XPNIn set
 				s.Run("XPNIn(\"a\")");
 				s.Run("0");

@@ -29,7 +29,8 @@ namespace MyNamespace.Tests
 					{"2+3*4", "X = 14.0"}, {"2^3^2", "X = 512.0"}, {"-2^2", "X = -4.0"}, {"(1+2)/3", "X = 1.0"},
 					{"3<4", "X = 1.0"}, {"4<3", "X = 0.0"}, {"!0", "X = 1.0"}, {"1&0", "X = 0.0"}, {"1|0", "X = 1.0"},
 					{"3#4", "X = 5.0"}, {"17%5", "X = 2.0"}, {"12\\18", "X = 6.0"},
-					{"3@4", "3.68698976458440212968556125590934106"}}; // atan2 in degrees
+					{"3@4", "3.68698976458440212968556125590934106"}, // atan2 in degrees
+					{"17%5*2", "X = 4.0"}, {"3#4*2", "X = 10.0"}, {"0|1+1", "X = 2.0"}}; // one level each, left to right
 				for (int i = 0; i < jobs.GetLength(0); i++)
 					Assert.Contains(jobs[i, 1], Plain(s.Run(jobs[i, 0])));
 			}
@@ -140,6 +141,23 @@ namespace MyNamespace.Tests
 		}
 
 		[Fact]
+		public void ExpressionsReadTheTopBeforeItIsWritten()
+		{
+			using (var s = new Session(100))
+			{
+				s.Run("5");
+				Assert.Contains("X = 6.0", s.Run("1+X"));
+				s.Run("u=2");
+				Assert.Contains("u = 8.0", s.Run("10-u"));
+				Assert.Contains("Syntax error", s.Run("1+zz"));
+				Assert.Contains("Syntax error", s.Run("FOO(2)"));
+				Assert.Contains("u = 8.0", s.Run("u")); // refused lines leave the top
+				s.Run("X="); s.Run("X2*X"); s.Run("10 K"); s.Run("1");
+				Assert.Contains("X = 1024.0", s.Run("B")); // the learned line, ten times
+			}
+		}
+
+		[Fact]
 		public void Letters()
 		{
 			using (var s = new Session(100))
@@ -162,8 +180,13 @@ namespace MyNamespace.Tests
 				Assert.Contains("X = 120.0", s.Run("5 !"));
 				Assert.Contains("X = 6.0", s.Run("3 F"));
 				Assert.Contains("X = 1.0", s.Run("!0")); // before a factor '!' is Not
-				s.Run("100 M");
+				s.Run("Diag(1)");
+				Assert.Contains("Max Euler number to store = E(", s.Run("100 M"));
+				s.Run("Diag(0)");
 				Assert.Contains("1.414213562373095048801688724209698078569671875376", Plain(s.Run("Sqrt(2)")));
+				Assert.Contains("Syntax error", s.Run("97 %")); // the operator, not the letter
+				s.Run("7; %");
+				Assert.Contains("X = 6.0", s.Run("97; /")); // 97 modulo FMB
 				Assert.Contains("X = 16.0", s.Run("16 T"));
 
 				s.Run("a=1");

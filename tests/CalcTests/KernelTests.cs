@@ -76,6 +76,22 @@ namespace MyNamespace.Tests
 			Assert.True(zz.N == 1 || zz.V[zz.N - 1] != 0);
 		}
 
+		[Fact]
+		public void AbortStopsALongDivision()
+		{
+			using (var s = new Session(1000000))
+			{
+				s.Run("600000 M"); s.Run("Y=3^400000");
+				var t = new System.Windows.Forms.Timer { Interval = 300 }; // Esc, as MuInterrupt's pump delivers it
+				t.Tick += (a, b) => { MultiID.abortCalc = true; t.Stop(); };
+				var w = System.Diagnostics.Stopwatch.StartNew();
+				t.Start();
+				s.Run("X=1/Y"); // some 20 s when it runs to the end
+				Assert.True(w.Elapsed.TotalSeconds < 5, w.Elapsed.ToString());
+				Assert.Contains("X = 4.0", s.Run("2+2"));
+			}
+		}
+
 		[Theory]
 		// This case needs the add-back step of the long division.
 		[InlineData("56635684752717833672736036643331", "787013793699933699999999", "71962759", "787013786503657808606090")]
