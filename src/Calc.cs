@@ -848,7 +848,7 @@ namespace MyNamespace
 					{ // Possible decimal exponent...
 						MultiID.Delete(ref st, 0, j + 1); j = -1;
 						if ((st[0] >= '0' && st[0] <= '9')
-						 || (st.Length >= 2 && st[0] == '+' || st[0] == '-' && st[1] >= '0' && st[1] <= '9'))
+						 || (st.Length >= 2 && (st[0] == '+' || st[0] == '-') && st[1] >= '0' && st[1] <= '9'))
 						{MultiID.ValueSI(st, out q, Common.nList[tI]); MultiID.GetDeSI(out k, Common.nList[tI]); MultiID.Delete(ref st, 0, q);
 						 exPr = true; if (!zND) {break;}
 						 cOut = true; break;}
@@ -867,10 +867,10 @@ namespace MyNamespace
 				p = Math.Floor(k/MultiID.muDMax);
 
 				if (p + (decimal)Common.nList[zI].C > Int64.MaxValue)
-					{MultiID.MuWriteErr("Floating Value overflow, continuing..."); ClearN(zI); fMC = fMCB; MultiID.baseI = bI; oK = false; return;}
+					{MultiID.MuWriteErr("Floating Value overflow, continuing..."); Common.LDelete(tI); ClearN(zI); fMC = fMCB; MultiID.baseI = bI; oK = false; return;}
 
 				if (p + (decimal)Common.nList[zI].C < Int64.MinValue)
-					{ClearN(zI); fMC = fMCB; MultiID.baseI = bI; oK = true; return;} // Underflow to zero
+					{Common.LDelete(tI); ClearN(zI); fMC = fMCB; MultiID.baseI = bI; oK = true; return;} // Underflow to zero
 
 				Common.nList[zI].C += (long)p;
 				dd = (int)(k - p*MultiID.muDMax);
@@ -1349,7 +1349,7 @@ namespace MyNamespace
 				}
 
 				// Default file names
-				if (Common.comI == 0) {S = "\"";} else {S = "\"" + Common.nList[Common.comI].Nm.Substring(5) + "\"";}
+				if (Common.comI == 0) {S = "\"";} else {S = "\"" + Common.nList[Common.comI].Nm.Substring(6) + "\"";}
 				if (fNc == "CHDIR") {Common.ChangeDir(ref S);}
 				if (fNc == "XPCIN") {CalFileNm("XPCIn", ref S, ref xPCIn);}
 				if (fNc == "XPLOUT") {CalFileNm("XPLOut", ref S, ref xPLOut);}

@@ -333,7 +333,7 @@ namespace MyNamespace
 			PLn2(" read from History file " + Common.histFile + ".");
 			if (Common.cComs != 0)
 			{
-				DisplayComs();
+				string read = richTextOut.Text; DisplayComs(); richTextOut.Text = read + richTextOut.Text;
 			}
 			ReFocus();
 		} // menuItemRestoreHistory
@@ -559,6 +559,7 @@ namespace MyNamespace
 		private void ProtectCom(int n)
 		{
 			string protect;
+			if (n < 1) {return;} // no command: the history is empty
 			if (Common.comPF[n] == " ")
 			{
 				protect = "#";

@@ -951,11 +951,11 @@ namespace MyNamespace
             // The group counter carries on from the integer part, so commas in the fraction are
             // also counted from the point, and none comes straight after it.
             didF = didZ;
-            // With C -2, both V[1] and V[0] are fractional. V[1] is written in full; then V[0] is
-            // written with its trailing zeros trimmed by scanning back from the end.
+            // With C -2, both V[1] and V[0] are fractional. V[1] (an implicit zero when N is 1) is
+            // written in full; then V[0] is written with its trailing zeros trimmed from the end.
             if (-z.C == 2)
             {
-                st = (MultiID.baseM + z.V[1]).ToString();
+                st = (MultiID.baseM + (z.N > 1 ? z.V[1] : 0)).ToString();
                 L = MultiID.muDMax + 1;
                 j = 1;
                 Write1F(st, ref j, L, ref didZ, didF, outB, outF, ref tot, width);

@@ -2970,8 +2970,8 @@ namespace MyNamespace
 
             rN = MultiFD.fRound;
             MultiFD.fRound = 0;
-            if ((Decimal)x.C >= (Decimal)y.N + (Decimal)y.C)
-            {
+            if ((Decimal)x.C >= (Decimal)y.N + (Decimal)y.C && y.N == 1 && y.C == 0 && y.V[0] != 0 && MultiID.baseM % y.V[0] == 0)
+            { // x is a multiple of baseM, which y divides
                 Calc.ClearN(zI);
             }
             else if (x.C >= 0 && y.C >= 0)

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace MyNamespace.Tests
@@ -66,12 +69,14 @@ namespace MyNamespace.Tests
 		[Fact]
 		public void ReadNAndIReadANumberBack()
 		{
-			using (var s = new Session(files: new[] { "a.XPN", "AB = m.n E+1, m.n =\n1.25\nE+1 (3)\n", "b.XPN", "A = 123\n" }))
+			using (var s = new Session(files: new[] { "a.XPN", "AB = m.n E+1, m.n =\n1.25\nE+1 (3)\n", "b.XPN", "A = 123\n", "c.XPN", "CE = 12E-\n" }))
 			{
 				s.Run("ReadN(\"a.XPN\")");
 				Assert.Contains("X = 12.5", s.Run("AB"));
 				Assert.DoesNotContain("Error", s.Run("ReadN(\"b\")")); // digits to the end of the line
 				Assert.Contains("X = 123.0", s.Run("A"));
+				Assert.DoesNotContain("Error", s.Run("ReadN(\"c\")")); // an exponent mark and sign with no digits
+				Assert.Contains("X = 12.0", s.Run("CE"));
 				// I reads into the top, from the name XPNIn set
 				s.Run("XPNIn(\"a\")");
 				s.Run("0");
@@ -143,6 +148,26 @@ namespace MyNamespace.Tests
 				Assert.Equal(new[] { "1+1", "2+2", "SetC(3)" }, Hist());
 				s.Run("ClearHist");
 				Assert.Equal(0, Common.cComs);
+			}
+		}
+
+		[Fact]
+		public void HistoryWindowInsertProtects()
+		{
+			using (var s = new Session(commands: 10))
+			{
+				foreach (string c in new[] { "1+1", "ClearHist" })
+				{
+					s.Run(c);
+					s.Key(Keys.F7); // the Restore Input window
+					var h = Application.OpenForms.OfType<HistoryForm>().Single();
+					var box = Session.Find<RichTextBox>(h, "richTextOut");
+					typeof(HistoryForm).GetMethod("richTextOut_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+						.Invoke(h, new object[] { box, new KeyEventArgs(Keys.Insert) });
+					Assert.StartsWith(c == "1+1" ? "#1: 1+1" : "", box.Text); // an empty history has nothing to protect
+					h.Close();
+					Common.comPF[1] = " ";
+				}
 			}
 		}
 

@@ -29,6 +29,7 @@ namespace MyNamespace.Tests
 					{"2+3*4", "X = 14.0"}, {"2^3^2", "X = 512.0"}, {"-2^2", "X = -4.0"}, {"(1+2)/3", "X = 1.0"},
 					{"3<4", "X = 1.0"}, {"4<3", "X = 0.0"}, {"!0", "X = 1.0"}, {"1&0", "X = 0.0"}, {"1|0", "X = 1.0"},
 					{"3#4", "X = 5.0"}, {"17%5", "X = 2.0"}, {"12\\18", "X = 6.0"},
+					{"100000000%7", "X = 2.0"}, {"1%0.3", "X = 0.1"}, // a low digit of zeros; a fraction
 					{"3@4", "3.68698976458440212968556125590934106"}, // atan2 in degrees
 					{"17%5*2", "X = 4.0"}, {"3#4*2", "X = 10.0"}, {"0|1+1", "X = 2.0"}}; // one level each, left to right
 				for (int i = 0; i < jobs.GetLength(0); i++)
@@ -52,6 +53,8 @@ namespace MyNamespace.Tests
 				Assert.Contains("X = 24.0", s.Run("Gam(5)"));
 				Assert.Contains("1.64493406684822643647241516664602518", Plain(s.Run("Zeta(2)")));
 				Assert.Contains("X = 120.0", s.Run("Bino(10'3)"));
+				s.Run("FMB=1000000007"); s.Run("X=1");
+				Assert.Contains("X = 4900.0", s.Run("POWM(10'20)")); // 10^8 is reduced, not taken for 0
 				Assert.Contains("1.16448105293002501180531264031936021", Plain(s.Run("Lerch(0.5'2'1)")));
 				string o = s.Run("Foo(1)");
 				Assert.Contains("Unknown function", o);

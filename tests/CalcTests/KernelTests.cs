@@ -56,6 +56,7 @@ namespace MyNamespace.Tests
 				string q = s.Run("1/7").Replace(",", "").Replace(" ", "").Replace("\n", "");
 				Assert.Contains("1.42857142857142857142857142857142857142857", q);
 				Assert.Contains("E-1", q);
+				Assert.Contains("X = 0.00000,00000,001", s.Run("1e-13")); // one digit, two places below the point
 			}
 		}
 
