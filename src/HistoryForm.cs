@@ -333,7 +333,9 @@ namespace MyNamespace
 			PLn2(" read from History file " + Common.histFile + ".");
 			if (Common.cComs != 0)
 			{
-				string read = richTextOut.Text; DisplayComs(); richTextOut.Text = read + richTextOut.Text;
+				string read = richTextOut.Text; // the message above, kept before the list
+				DisplayComs();
+				richTextOut.Text = read + richTextOut.Text;
 			}
 			ReFocus();
 		} // menuItemRestoreHistory

@@ -2970,7 +2970,7 @@ namespace MyNamespace
 
             rN = MultiFD.fRound;
             MultiFD.fRound = 0;
-            if ((Decimal)x.C >= (Decimal)y.N + (Decimal)y.C && y.N == 1 && y.C == 0 && y.V[0] != 0 && MultiID.baseM % y.V[0] == 0)
+            if (x.C >= 1 && y.N == 1 && y.C == 0 && y.V[0] != 0 && MultiID.baseM % y.V[0] == 0)
             { // x is a multiple of baseM, which y divides
                 Calc.ClearN(zI);
             }

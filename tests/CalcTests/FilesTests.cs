@@ -164,7 +164,7 @@ namespace MyNamespace.Tests
 					var box = Session.Find<RichTextBox>(h, "richTextOut");
 					typeof(HistoryForm).GetMethod("richTextOut_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
 						.Invoke(h, new object[] { box, new KeyEventArgs(Keys.Insert) });
-					Assert.StartsWith(c == "1+1" ? "#1: 1+1" : "", box.Text); // an empty history has nothing to protect
+					Assert.Equal(c == "1+1" ? "#1: 1+1" : "", box.Text); // an empty history has nothing to protect
 					h.Close();
 					Common.comPF[1] = " ";
 				}
