@@ -294,7 +294,7 @@ namespace MyNamespace
             int exptL;
             bool done;
             int ex;
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fMCT = Calc.fMC;
             int mMaT = MultiID.mMax;
 
@@ -312,7 +312,7 @@ namespace MyNamespace
                     SetTo1N(1, yI);
                 }
 
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fMCT;
                 MultiID.mMax = mMaT;
                 return;
@@ -368,7 +368,7 @@ namespace MyNamespace
             {
                 RInvN(yI);
             }
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fMCT;
             MultiID.mMax = mMaT;
             Calc.NormN(yI);
@@ -378,7 +378,7 @@ namespace MyNamespace
         {
             int tL;
             /* result[yI] = base [b] pow any number [p] */
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fMCT = Calc.fMC;
             int mMaT = MultiID.mMax;
 
@@ -386,7 +386,7 @@ namespace MyNamespace
             if ((p.C >= 0) | (MultiFD.ZTestF(b)))
             {
                 PowIF(yI, b, p, MFlag, fMBI);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fMCT;
                 MultiID.mMax = mMaT;
                 Calc.NormN(yI);
@@ -395,7 +395,7 @@ namespace MyNamespace
             if (b.S)
             {
                 MultiID.MuWriteErr("Cannot raise negative number to a non-integer power");
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fMCT;
                 MultiID.mMax = mMaT;
                 Calc.ClearN(yI);
@@ -410,7 +410,7 @@ namespace MyNamespace
                 RModN(Common.nList[fMBI], yI);
             }
             Common.LDelete(tL);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fMCT;
             MultiID.mMax = mMaT;
             Calc.NormN(yI);
@@ -629,7 +629,7 @@ namespace MyNamespace
 
         public static void FacN(MultiF x, int zI, bool MFlag, int fMBI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fMCT = Calc.fMC;
             int mMaT = MultiID.mMax;
 
@@ -648,7 +648,7 @@ namespace MyNamespace
             FacNF(x, muL, MFlag, fMBI);
             Calc.SetToN(Common.nList[muL], zI);
             Common.LDelete(muL);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fMCT;
             MultiID.mMax = mMaT;
             Calc.NormN(zI);
@@ -656,7 +656,7 @@ namespace MyNamespace
 
         public static void FibN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fMCT = Calc.fMC;
             int mMaT = MultiID.mMax;
 
@@ -668,7 +668,7 @@ namespace MyNamespace
             FibNF(x, u);
             Calc.SetToN(Common.nList[u], zI);
             Common.LDelete(u);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fMCT;
             MultiID.mMax = mMaT;
             Calc.NormN(zI);
@@ -685,7 +685,7 @@ namespace MyNamespace
             }
             else
             {
-                bool woot = MultiFD.expanded;
+                bool exT = MultiFD.expanded;
                 int fMCT = Calc.fMC;
                 int mMaT = MultiID.mMax;
 
@@ -745,7 +745,7 @@ namespace MyNamespace
                     ak += 1;
                     n += 1;
                 }
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fMCT;
                 MultiID.mMax = mMaT;
                 Calc.NormN(zI);
@@ -1760,13 +1760,13 @@ namespace MyNamespace
 
         public static void GamN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
             Expand();
             GamNF(x, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -1774,13 +1774,13 @@ namespace MyNamespace
 
         public static void BetaN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
             Expand();
             BetaNF(x, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -1788,13 +1788,13 @@ namespace MyNamespace
 
         public static void ErfN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
             Expand();
             ErfNF(x, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -1802,13 +1802,13 @@ namespace MyNamespace
 
         public static void ErfCN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
             Expand();
             ErfCNF(x, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -1816,13 +1816,13 @@ namespace MyNamespace
 
         public static void EtaN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
             Expand();
             EtaNF(x, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -1830,13 +1830,13 @@ namespace MyNamespace
 
         public static void LambdaN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
             Expand();
             LambdaNF(x, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -1844,13 +1844,13 @@ namespace MyNamespace
 
         public static void ZetaN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
             Expand();
             ZetaNF(x, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -1858,13 +1858,13 @@ namespace MyNamespace
 
         public static void GamN1(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
             Expand();
             GamNF1(x, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -1912,13 +1912,13 @@ namespace MyNamespace
 
         public static void PsiN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
             Expand();
             PsiNF(x, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -2051,14 +2051,14 @@ namespace MyNamespace
 
         public static void SetToPiN(int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
             Expand();
             int piPtr = GetPiPtr();
             Calc.SetToII(piPtr, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
         }
@@ -2098,14 +2098,14 @@ namespace MyNamespace
 
         public static void SetToLn10N(int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
             Expand();
             int elptr = GetLn10Ptr();
             Calc.SetToII(elptr, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
         }
@@ -2479,7 +2479,7 @@ namespace MyNamespace
         {
             /* Returns cos(x) */
             int j, i;
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -2497,7 +2497,7 @@ namespace MyNamespace
                 Common.LDelete(i);
             }
             RSinN(zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -2512,7 +2512,7 @@ namespace MyNamespace
         {
             /* Returns tan(x) */
             int iW;
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -2525,7 +2525,7 @@ namespace MyNamespace
                 {
                     RToRadN(zI);
                 }
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -2535,7 +2535,7 @@ namespace MyNamespace
                 SinQuadN(x, out iW, zI);
                 if (Common.ZTestN(zI))
                 {
-                    MultiFD.expanded = woot;
+                    MultiFD.expanded = exT;
                     Calc.fMC = fCT;
                     MultiID.mMax = mMT;
                 }
@@ -2548,7 +2548,7 @@ namespace MyNamespace
                     if (MultiFD.ZTestF(cosT))
                     {
                         MultiID.MuWriteErr("Tan(x) error: x equivalent to +/- 90 Deg.");
-                        MultiFD.expanded = woot;
+                        MultiFD.expanded = exT;
                         Calc.fMC = fCT;
                         MultiID.mMax = mMT;
                         Calc.ClearN(zI);
@@ -2563,7 +2563,7 @@ namespace MyNamespace
                         }
                     }
                     MultiFD.DoneF(cosT);
-                    MultiFD.expanded = woot;
+                    MultiFD.expanded = exT;
                     Calc.fMC = fCT;
                     MultiID.mMax = mMT;
                     Calc.NormN(zI);
@@ -2761,7 +2761,7 @@ namespace MyNamespace
             /* Returns atan(x) */
             int j, tem;
             bool sign, inv;
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -2795,7 +2795,7 @@ namespace MyNamespace
                 }
             }
             Common.nList[zI].S = sign;
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -2811,7 +2811,7 @@ namespace MyNamespace
             bool negY;
             bool xNegative;
             int tempPI;
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -2822,7 +2822,7 @@ namespace MyNamespace
                 if (MultiFD.ZTestF(y))
                 {
                     Calc.ClearN(zI);
-                    MultiFD.expanded = woot;
+                    MultiFD.expanded = exT;
                     Calc.fMC = fCT;
                     MultiID.mMax = mMT;
                     return;
@@ -2874,7 +2874,7 @@ namespace MyNamespace
                     }
                 }
             }
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -2883,7 +2883,7 @@ namespace MyNamespace
         public static void MagN(MultiF x, MultiF y, int zI)
         {
             /* Returns the hypotenuse of a triangle with sides x, y */
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -2894,7 +2894,7 @@ namespace MyNamespace
             RAddN(t, zI);
             MultiFD.DoneF(t);
             RSqRtN(zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -2910,7 +2910,7 @@ namespace MyNamespace
             }
             else
             {
-                bool woot = MultiFD.expanded;
+                bool exT = MultiFD.expanded;
                 int fCT = Calc.fMC;
                 int mMT = MultiID.mMax;
 
@@ -2955,7 +2955,7 @@ namespace MyNamespace
                 MultiFD.DoneF(sum);
                 MultiFD.DoneF(b);
                 MultiFD.DoneF(a);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -3033,7 +3033,7 @@ namespace MyNamespace
             }
             else
             {
-                bool woot = MultiFD.expanded;
+                bool exT = MultiFD.expanded;
                 int fCT = Calc.fMC;
                 int mMT = MultiID.mMax;
 
@@ -3053,7 +3053,7 @@ namespace MyNamespace
                 MultiFD.DoneF(result);
                 Common.LDelete(tempDenom);
                 Common.LDelete(tempNum);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -3085,7 +3085,7 @@ namespace MyNamespace
             }
             else
             {
-                bool woot = MultiFD.expanded;
+                bool exT = MultiFD.expanded;
                 int fCT = Calc.fMC;
                 int mMT = MultiID.mMax;
 
@@ -3105,7 +3105,7 @@ namespace MyNamespace
                 MultiFD.DoneF(result);
                 Common.LDelete(tempDenom);
                 Common.LDelete(tempNum);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -3127,7 +3127,7 @@ namespace MyNamespace
             }
             else
             {
-                bool woot = MultiFD.expanded;
+                bool exT = MultiFD.expanded;
                 int fCT = Calc.fMC;
                 int mMT = MultiID.mMax;
 
@@ -3153,7 +3153,7 @@ namespace MyNamespace
                 Calc.NormNM(r);
                 Calc.SetToN(r, zI);
                 MultiFD.DoneF(r);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -3187,7 +3187,7 @@ namespace MyNamespace
             }
             else
             {
-                bool woot = MultiFD.expanded;
+                bool exT = MultiFD.expanded;
                 int fCT = Calc.fMC;
                 int mMT = MultiID.mMax;
 
@@ -3213,7 +3213,7 @@ namespace MyNamespace
                 Calc.NormNM(r);
                 Calc.SetToN(r, zI);
                 MultiFD.DoneF(r);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -3424,7 +3424,7 @@ namespace MyNamespace
                     return;
                 }
 
-                bool woot = MultiFD.expanded;
+                bool exT = MultiFD.expanded;
                 int fCT = Calc.fMC;
                 int mMT = MultiID.mMax;
 
@@ -3488,7 +3488,7 @@ namespace MyNamespace
                 MultiFD.DoneF(M1);
                 MultiFD.DoneF(t1);
                 MultiFD.DoneF(y2);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -3497,7 +3497,7 @@ namespace MyNamespace
 
         public static void BetaCN(MultiF x, MultiF y, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -3561,7 +3561,7 @@ namespace MyNamespace
                 MultiFD.DoneF(m);
             }
             MultiFD.DoneF(xPlusY);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -3629,7 +3629,7 @@ namespace MyNamespace
                     MultiFD.DoneF(tF);
                 }
 
-                bool woot = MultiFD.expanded;
+                bool exT = MultiFD.expanded;
                 int fCT = Calc.fMC;
                 int mMT = MultiID.mMax;
 
@@ -3676,7 +3676,7 @@ namespace MyNamespace
                 }
                 MultiFD.DoneF(tem1);
                 MultiFD.DoneF(t1);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -3730,7 +3730,7 @@ namespace MyNamespace
         public static void ASinN(MultiF x, int zI)
         {
             /* Returns Asin(x) */
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -3742,7 +3742,7 @@ namespace MyNamespace
                 {
                     RToDegN(zI);
                 }
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -3767,7 +3767,7 @@ namespace MyNamespace
                     ATan2N(x, xTemp, zI);  /* atan (x/ sqrt (1-x^2) ) */
                 }
                 MultiFD.DoneF(xTemp);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -3782,7 +3782,7 @@ namespace MyNamespace
         public static void ACosN(MultiF x, int zI)
         {
             /* Returns Acos(x) */
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -3805,7 +3805,7 @@ namespace MyNamespace
                 ATan2N(xTemp, x, zI);  /* atan ( sqrt (1-x^2)/x ) */
             }
             MultiFD.DoneF(xTemp);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -3989,7 +3989,7 @@ namespace MyNamespace
             /* Returns exp(x) or exp(x)-1  */
             int j, i;
             int muL = 0;
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -4091,7 +4091,7 @@ namespace MyNamespace
             }
             MultiFD.DoneF(d2);
             MultiFD.DoneF(d1);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -4316,7 +4316,7 @@ namespace MyNamespace
             }
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             Expand();
             Common.InitNAdd(1, "LnLN-tI", out u);
             Calc.SetToN(y, u);
@@ -4328,7 +4328,7 @@ namespace MyNamespace
             {
                 MultiID.MuWriteErr("LnL: Cannot take Ln of zero, continuing...");
                 Common.LDelete(u);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.ClearN(zI);
@@ -4338,7 +4338,7 @@ namespace MyNamespace
             {
                 MultiID.MuWriteErr("LnL: Cannot take Ln of X < 0, continuing...");
                 Common.LDelete(u);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.ClearN(zI);
@@ -4378,7 +4378,7 @@ namespace MyNamespace
                 RAddN(Common.nList[u], zI);
             }
             Common.LDelete(u);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -4402,7 +4402,7 @@ namespace MyNamespace
         public static void LogN(MultiF x, int zI)
         {
             int tem;
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -4410,7 +4410,7 @@ namespace MyNamespace
             LnN(x, zI);
             tem = GetLn10Ptr();
             RDivN(Common.nList[tem], zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -4431,7 +4431,7 @@ namespace MyNamespace
             {
                 return;
             }
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -4462,7 +4462,7 @@ namespace MyNamespace
             }
             Common.LDelete(temp);
             Common.nList[zI].S = sign;
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -4545,7 +4545,7 @@ namespace MyNamespace
             }
             else
             {
-                bool woot = MultiFD.expanded;
+                bool exT = MultiFD.expanded;
                 int fCT = Calc.fMC;
                 int mMT = MultiID.mMax;
 
@@ -4565,7 +4565,7 @@ namespace MyNamespace
                         Common.nList[zI].S = false;
                         MultiFD.DoneF(rLa);
                         MultiFD.DoneF(igX);
-                        MultiFD.expanded = woot;
+                        MultiFD.expanded = exT;
                         Calc.fMC = fCT;
                         MultiID.mMax = mMT;
                         Calc.NormN(zI);
@@ -4653,7 +4653,7 @@ namespace MyNamespace
                 }
                 MultiFD.DoneF(sum);
                 MultiFD.DoneF(igX);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -4662,7 +4662,7 @@ namespace MyNamespace
 
         public static void DilogN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -4694,7 +4694,7 @@ namespace MyNamespace
                 MulN(xc2, Common.nList[zI], zI);
                 MultiFD.DoneF(xc2);
             }
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -4708,7 +4708,7 @@ namespace MyNamespace
             }
             else
             {
-                bool woot = MultiFD.expanded;
+                bool exT = MultiFD.expanded;
                 int fCT = Calc.fMC;
                 int mMT = MultiID.mMax;
 
@@ -4719,7 +4719,7 @@ namespace MyNamespace
                 LerchN(x, s, MultiFD.fOne, zI);
                 MulN(xc2, Common.nList[zI], zI);
                 MultiFD.DoneF(xc2);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -4737,7 +4737,7 @@ namespace MyNamespace
             }
             else
             {
-                bool woot = MultiFD.expanded;
+                bool exT = MultiFD.expanded;
                 int fCT = Calc.fMC;
                 int mMT = MultiID.mMax;
 
@@ -4752,7 +4752,7 @@ namespace MyNamespace
                     RDiv1N(2, zI);
                 }
                 Common.LDelete(temp);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -4774,7 +4774,7 @@ namespace MyNamespace
             {
                 return;
             }
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -4800,7 +4800,7 @@ namespace MyNamespace
             }
             Common.LDelete(tem);
             Common.nList[zI].S = sign;
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -4821,7 +4821,7 @@ namespace MyNamespace
             {
                 return;
             }
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -4865,7 +4865,7 @@ namespace MyNamespace
                 RLnN(zI);
             }
             Common.nList[zI].S = sign;
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -4879,7 +4879,7 @@ namespace MyNamespace
         public static void ACosHN(MultiF x, int zI)
         {
             Int32 tem;
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -4907,7 +4907,7 @@ namespace MyNamespace
                 }
 
                 Common.LDelete(tem);
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Calc.NormN(zI);
@@ -4929,7 +4929,7 @@ namespace MyNamespace
             {
                 return;
             }
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -4942,7 +4942,7 @@ namespace MyNamespace
             if (Common.ZTestN(tem) || Common.nList[tem].S)
             {
                 MultiID.MuWriteErr("ATanH(x) error: |x| >= 1.0");
-                MultiFD.expanded = woot;
+                MultiFD.expanded = exT;
                 Calc.fMC = fCT;
                 MultiID.mMax = mMT;
                 Common.LDelete(tem);
@@ -4955,7 +4955,7 @@ namespace MyNamespace
             RLnLN(zI);
             RDiv1N(2, zI);
             Common.nList[zI].S = sign;
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -5005,7 +5005,7 @@ namespace MyNamespace
 
         public static void ToDegN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -5014,7 +5014,7 @@ namespace MyNamespace
             pi = GetPiPtr();
             RMul1N(180, zI);
             RDivN(Common.nList[pi], zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -5027,7 +5027,7 @@ namespace MyNamespace
 
         public static void ToRadN(MultiF x, int zI)
         {
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -5036,7 +5036,7 @@ namespace MyNamespace
             pi = GetPiPtr();
             RMulN(Common.nList[pi], zI);
             RDiv1N(180, zI);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
             Calc.NormN(zI);
@@ -5215,7 +5215,7 @@ namespace MyNamespace
                 aK = Math.Min(aK, MultiID.maxDis);
                 aK = Math.Max(aK, 2);
             }
-            bool woot = MultiFD.expanded;
+            bool exT = MultiFD.expanded;
             int fCT = Calc.fMC;
             int mMT = MultiID.mMax;
 
@@ -5389,7 +5389,7 @@ namespace MyNamespace
             MultiFD.DoneF(kF);
             Common.LDelete(fmbI);
             Common.LDelete(tKD);
-            MultiFD.expanded = woot;
+            MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
         }
