@@ -109,9 +109,9 @@ namespace MyNamespace
                          int i;
 			 string stn, st; int zi;
 
-			 string StartupPath = Environment.CurrentDirectory.ToString(); // save directory path
+			 string directoryPath = Environment.CurrentDirectory.ToString(); // save directory path
                          Directory.SetCurrentDirectory(Common.homeDir); // Keep save files in XPCalc folder/directory
-		         if (!Common.ChkWrite(out outF, "Restore.XPC", "")) {Directory.SetCurrentDirectory(StartupPath); return;}
+		         if (!Common.ChkWrite(out outF, "Restore.XPC", "")) {Directory.SetCurrentDirectory(directoryPath); return;}
 
                          MultiID.WriteLn((RichTextBox)null, outF, "@Echo Off");
                          MultiID.WriteLn((RichTextBox)null, outF, "Rem  Start of file Restore.XPC");
@@ -146,7 +146,7 @@ namespace MyNamespace
                               i = i - 1;
                          }
 
-			 Directory.SetCurrentDirectory(StartupPath);
+			 Directory.SetCurrentDirectory(directoryPath);
                          return;
                 } // End of procedure CalSave
 
@@ -378,7 +378,7 @@ namespace MyNamespace
 
                 public static bool AFunction(ref string st, int zI)
                 {
-			int fault = 1;
+			int nArgs = 1;
 			int tI, t2I, t3I;
 			// Parse possible function name fName
 			string fName = Common.GetField(ref st);
@@ -395,18 +395,18 @@ namespace MyNamespace
                         // t2I Keeps the second argument (use depends on the function)
                         // t3I Keeps the third argument (use depends on the function)
                         if (!Expression(ref st, tI))
-                        {Common.ReportSin("Error in function's argument: " + fName + "(|", ref st); fault = 0;}
+                        {Common.ReportSin("Error in function's argument: " + fName + "(|", ref st); nArgs = 0;}
                         else
                         {
 				// See if expression is followed by a second expression and maybe a third
                                 if (st != "" && st[0] == '\'') {
-					Common.DelNPBls(ref st, 1); fault = 2;
+					Common.DelNPBls(ref st, 1); nArgs = 2;
 					if (!Expression(ref st, t2I))
-						{Common.ReportSin("Error in function's 2nd argument: " + fName + "(...' |", ref st); ClearN(t2I); fault = 1;}
+						{Common.ReportSin("Error in function's 2nd argument: " + fName + "(...' |", ref st); ClearN(t2I); nArgs = 1;}
 					else {
-						if (st != "" && st[0] == '\'') { Common.DelNPBls(ref st, 1); fault = 3;
+						if (st != "" && st[0] == '\'') { Common.DelNPBls(ref st, 1); nArgs = 3;
 							if (!Expression(ref st, t3I))
-								{Common.ReportSin("Error in function's 3rd argument: " + fName + "(...' |", ref st); ClearN(t3I); fault = 2;}
+								{Common.ReportSin("Error in function's 3rd argument: " + fName + "(...' |", ref st); ClearN(t3I); nArgs = 2;}
 						}
 					}
 				}
@@ -476,25 +476,25 @@ namespace MyNamespace
                                   else if (fName == "TORAD"){XPCalLst.RToRadN(zI);}
                                   else if (fName == "ZETA"){XPCalLst.RZetaN(zI);}
 				else
-				{Common.ReportSin("Unknown function: |" + fName + "(", ref st); fault = 0;}
+				{Common.ReportSin("Unknown function: |" + fName + "(", ref st); nArgs = 0;}
 			}
 			Common.LDelete(t3I); Common.LDelete(t2I); Common.LDelete(tI);
 
 			if (fName == "LERCH")
 			{
-                                if (fault == 2) {MultiID.WriteDLn( fName + ": 3rd argument assumed = 0.0");}
-                                if (fault == 1) {MultiID.WriteDLn( fName + ": 2nd and 3rd argument assumed = 0.0");}
+                                if (nArgs == 2) {MultiID.WriteDLn( fName + ": 3rd argument assumed = 0.0");}
+                                if (nArgs == 1) {MultiID.WriteDLn( fName + ": 2nd and 3rd argument assumed = 0.0");}
                         }
                         else if (fName == "ATAN2" || fName == "BETAC" || fName == "BINO" || fName == "GAML"
 				 || fName == "GAMU" || fName == "GAMP" || fName == "GAMQ" || fName == "GCD" || fName == "LCM"
 				 || fName == "MAG" || fName == "MEANC" || fName == "MOD" || fName == "POLYLOG"
 				 || fName == "POW" || fName == "POWM")
 			{
-                                if (fault == 1) {MultiID.WriteDLn( fName + ": Second argument assumed = 0.0");}
+                                if (nArgs == 1) {MultiID.WriteDLn( fName + ": Second argument assumed = 0.0");}
                         }
 			else // Should be unary functions...
 			{
-                                if (fault == 2) {MultiID.WriteDLn( fName + ": Second argument ignored");}
+                                if (nArgs == 2) {MultiID.WriteDLn( fName + ": Second argument ignored");}
                         }
 
                         return true;
@@ -919,7 +919,7 @@ namespace MyNamespace
 			string st;
                         int Lg;
                         int c;
-			int bI = 0; int next;
+			int bI = 0; int baseB;
 			string rD = "9";
 			string sB = "";
 			bool cOut = false;
@@ -966,8 +966,8 @@ namespace MyNamespace
                             		if (bI == 10)
 					{ReadFNm10(inF, out oK, zI, ref fName, st);} // Read base 10 with decimal dot (Exponents permitted)
 					else
-					{next = MultiID.baseI; MultiID.baseI = bI; MultiID.Write("Base " + MultiID.baseI + " ");
-					ReadFNmB(inF, out oK, zI, ref fName, st); MultiID.baseI = next;} // Read another base
+					{baseB = MultiID.baseI; MultiID.baseI = bI; MultiID.Write("Base " + MultiID.baseI + " ");
+					ReadFNmB(inF, out oK, zI, ref fName, st); MultiID.baseI = baseB;} // Read another base
 				cOut = true;}
 
 			} while (!cOut);
@@ -2154,8 +2154,8 @@ namespace MyNamespace
 				MultiFD.MulF(Common.nList[tR], Common.nList[t2], E2n);
 				MultiFD.MulF(E2n, MultiFD.fTwo, E2n);
 
-				int pi2pP = XPCalLst.GetPiPtr();
-				MultiFD.DivF(Common.nList[pi2pP], MultiFD.fTwo, bBn);
+				int piPtr = XPCalLst.GetPiPtr();
+				MultiFD.DivF(Common.nList[piPtr], MultiFD.fTwo, bBn);
 				XPCalLst.PowN(bBn, Bn, tR);
 				MultiFD.DivF(E2n, Common.nList[tR], bBn);
 				bBn.S = nI.C == 0 && (nI.V[0] & 3) == 2; // Negative Euler number

@@ -319,7 +319,7 @@ namespace MyNamespace
                 // 8 becomes 9.
                 if ((fRound > 0) && (z.V[j - 1] >= fRound)) // Check rounding
                 {
-                    int xx, ff, aa;
+                    int xx, fRoundB, plL;
                     bool doit = true;
                     if (z.V[j - 1] == fRound)
                     { // The round to even rule.
@@ -341,9 +341,9 @@ namespace MyNamespace
                         // fRound is set to zero and Calc.fMC raised to the capacity so that the
                         // addition's own normalization neither rounds nor cuts z again. Both are
                         // restored afterwards.
-                        ff = fRound;
+                        fRoundB = fRound;
                         fRound = 0;
-                        aa = Calc.fMC;
+                        plL = Calc.fMC;
                         Calc.fMC = z.M;  // To avoid overflow in add.
                         MultiF xR = new MultiF(1);
                         xR.V[0] = 1;
@@ -356,8 +356,8 @@ namespace MyNamespace
                         if (z.V[0] == 0) z.V[0] = 1;
                         RAddF(xR, z);
                         DoneF(xR);
-                        fRound = ff;
-                        Calc.fMC = aa;
+                        fRound = fRoundB;
+                        Calc.fMC = plL;
                     }
                 }
                 z.N -= j;

@@ -384,10 +384,10 @@ namespace MyNamespace
             jMax = (Calc.fMC - 1) * MultiID.muDMax + 1;
 
             msg = "  Starting to compute Pi by Gauss-Legendre algorithm, " + jMax + " decimal digits";
-            int WriteTDlevel = 0;
-            MultiID.WriteT(msg, ref WriteTDlevel);
+            int tot = 0;
+            MultiID.WriteT(msg, ref tot);
             if (SpeedUp) MultiID.WriteTLn("");
-            else MultiID.WriteTLn(" without speed up", ref WriteTDlevel);
+            else MultiID.WriteTLn(" without speed up", ref tot);
             MultiFD.SetTo1F(1, x);	// x := 1.0
             MultiFD.SetTo1F(2, temp);	// temp := 2
             SqRtIvF(temp, temp);			// temp := 1/sqrt(2)

@@ -317,12 +317,12 @@ namespace MyNamespace
 
 		private void buttonRunCalc()
 		{
-			int maxDigits     = Convert.ToInt32(textBoxMaxDigits.Text); 
-			int maxCommands   = Convert.ToInt32(textBoxMaxCommands.Text);
+			int iMaxDigits     = Convert.ToInt32(textBoxMaxDigits.Text); 
+			int iMComs   = Convert.ToInt32(textBoxMaxCommands.Text);
 			Hide();
 			RunForm runForm = new RunForm();
 			runForm.Show();
-			runForm.Run(maxDigits, maxCommands, this);
+			runForm.Run(iMaxDigits, iMComs, this);
 		}
 
 		private void SetFonts()

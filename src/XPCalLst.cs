@@ -834,8 +834,8 @@ namespace MyNamespace
                     RLnN(tp);
                     MultiFD.MulF(kx, Common.nList[tp], kx);
                     kx -= b;
-                    int twoPI = GetPiPtr();
-                    MulN(MultiFD.fTwo, Common.nList[twoPI], tp);
+                    int piPtr = GetPiPtr();
+                    MulN(MultiFD.fTwo, Common.nList[piPtr], tp);
                     RLnN(tp);
                     MulN(MultiFD.fHalf, Common.nList[tp], tp);
                     kx = kx + (MultiF)Common.nList[tp];
@@ -924,7 +924,7 @@ namespace MyNamespace
                             RMulN(Common.nList[s], tp);
                             Calc.degMode = cD;
                         }
-                        DivN(Common.nList[twoPI], Common.nList[tp], tp);
+                        DivN(Common.nList[piPtr], Common.nList[tp], tp);
                         Common.LDelete(s);
                     }
                     Calc.SetToN(Common.nList[tp], zI);
@@ -1091,8 +1091,8 @@ namespace MyNamespace
                             Calc.degMode = cD;
                         }
                     }
-                    int twoPI = GetPiPtr();
-                    MultiFD.DivF(MultiFD.fTwo, Common.nList[twoPI], r3);
+                    int piPtr = GetPiPtr();
+                    MultiFD.DivF(MultiFD.fTwo, Common.nList[piPtr], r3);
                     PowN(r3, a, Tpi);
                     MultiFD.MulF(Common.nList[Tpi], I1p, I1p);
                     GamNF(a, Tpi);
@@ -1124,18 +1124,18 @@ namespace MyNamespace
             }
             else
             {
-                MultiF igOb = new MultiF(Calc.fMC);
+                MultiF n = new MultiF(Calc.fMC);
                 MultiF xj = new MultiF(Calc.fMC);
                 MultiF a = new MultiF(Calc.fMC);
                 MultiF res1 = new MultiF(Calc.fMC);
                 MultiF n3p1 = new MultiF(Calc.fMC);
-                MultiF igOb2 = new MultiF(Calc.fMC);
+                MultiF aPrev = new MultiF(Calc.fMC);
                 MultiF f = new MultiF(Calc.fMC);
                 MultiF x2 = new MultiF(Calc.fMC);
                 bo = a | 1;
                 bo = xj | 1;
                 bo = f | 1;
-                bo = igOb | 1;
+                bo = n | 1;
                 bo = n3p1 | 3;
                 bo = x2 | x * x;
                 int l = 1;
@@ -1147,17 +1147,17 @@ namespace MyNamespace
                         break;
                     }
                     xj = xj * x2;
-                    xj /= igOb;
+                    xj /= n;
                     xj.S = !xj.S;
                     bo = f | xj / n3p1;
-                    bo = igOb2 | a;
+                    bo = aPrev | a;
                     a += f;
-                    bo = res1 | a - igOb2;
+                    bo = res1 | a - aPrev;
                     if (MultiFD.ZTestF(res1))
                     {
                         break;
                     }
-                    igOb += 1;
+                    n += 1;
                     n3p1 += 2;
                     l++;
                 }
@@ -1169,13 +1169,13 @@ namespace MyNamespace
                 {
                     a *= 2;
                     a *= x;
-                    int v2pi = GetPiPtr();
-                    MultiFD.SqRootF(Common.nList[v2pi], f);
+                    int piPtr = GetPiPtr();
+                    MultiFD.SqRootF(Common.nList[piPtr], f);
                     a /= f;
                     Calc.SetToN(a, zI);
                 }
                 MultiFD.DoneF(n3p1);
-                MultiFD.DoneF(igOb);
+                MultiFD.DoneF(n);
                 MultiFD.DoneF(f);
                 MultiFD.DoneF(xj);
                 MultiFD.DoneF(a);
@@ -1317,9 +1317,9 @@ namespace MyNamespace
                             MultiFD.MulF(Common.nList[Tpi], res2, res2);
                             Calc.degMode = cD;
                         }
-                        int navA = GetPiPtr();
+                        int piPtr = GetPiPtr();
                         MultiF u = new MultiF(Calc.fMC);
-                        MultiFD.MulF(MultiFD.fTwo, Common.nList[navA], u);
+                        MultiFD.MulF(MultiFD.fTwo, Common.nList[piPtr], u);
                         PowN(u, z, Tpi);
                         MultiFD.MulF(Common.nList[Tpi], res2, res2);
                         z.S = !z.S;
@@ -1709,7 +1709,7 @@ namespace MyNamespace
                 MultiFD.DoneF(x2n);
                 if ((flag1) && !((MultiID.muAbort) || (MultiID.muErr)))
                 {
-                    int navA = GetPiPtr();
+                    int piPtr = GetPiPtr();
                     int t;
 
                     Common.InitNAdd(1, "PsiNF-t2I", out t);
@@ -1723,12 +1723,12 @@ namespace MyNamespace
                     else if (MultiFD.CompFF(Common.nList[t], MultiFD.fP25) == 0)
                     {
                         /* x== +.25*/
-                        Calc.SetToN(Common.nList[navA], tem);
+                        Calc.SetToN(Common.nList[piPtr], tem);
                     }
                     else if (MultiFD.CompFF(Common.nList[t], MultiFD.fP75) == 0)
                     {
                         /* x== +.75*/
-                        Calc.SetToN(Common.nList[navA], tem);
+                        Calc.SetToN(Common.nList[piPtr], tem);
                         Common.nList[tem].S = true;
                     }
                     else
@@ -1738,7 +1738,7 @@ namespace MyNamespace
                         Calc.degMode = true;
                         RMul1N(180, t);		/* 180 degree tan */
                         RTanN(t);
-                        DivN(Common.nList[navA], Common.nList[t], tem);
+                        DivN(Common.nList[piPtr], Common.nList[t], tem);
                         Calc.degMode = cD;
                     }
                     MultiFD.AddF(k, Common.nList[tem], k);
@@ -2148,7 +2148,7 @@ namespace MyNamespace
             else
             {
                 int nDe;
-                bool sine;
+                bool sign;
 
                 int fMCT = Calc.fMC;
                 int mMT = MultiID.mMax;
@@ -2157,7 +2157,7 @@ namespace MyNamespace
                 MultiF wKN = new MultiF(Calc.fMC);
                 MultiF xSq = new MultiF(Calc.fMC);
                 MultiF t = new MultiF(Calc.fMC);
-                sine = x.S;
+                sign = x.S;
                 MultiFD.SetToF(x, wKN);
                 wKN.S = false;
                 MultiFD.SetTo1F(1, k);
@@ -2226,7 +2226,7 @@ namespace MyNamespace
                 {
                     SetTo1N(1, zI);
                 }
-                Common.nList[zI].S = sine;
+                Common.nList[zI].S = sign;
             }
         }
 
@@ -2252,7 +2252,7 @@ namespace MyNamespace
             Double tNN;
             bool sign = x.S;
             int j;
-            int nDone, NNi;
+            int nTot, NNi;
             MultiF d = new MultiF(2);
             Common.InitNAdd(1, "MSinN-tI", out tem);
             MultiF d3 = new MultiF(1);
@@ -2281,8 +2281,8 @@ namespace MyNamespace
                 MultiFD.RDivF(d3, d);
             }
             MultiID.nDone = 0;
-            nDone = NNi;
-            MultiID.nToGo = nDone;
+            nTot = NNi;
+            MultiID.nToGo = nTot;
             NNi = 0;
             Calc.ti0 = MultiID.TimerF();
             while (MultiFD.CompFF(d, Common.nList[tem]) > 0)
@@ -2296,7 +2296,7 @@ namespace MyNamespace
                 }
 
                 MultiID.nDone += 1;
-                MultiID.nToGo = nDone - MultiID.nDone;
+                MultiID.nToGo = nTot - MultiID.nDone;
             }
             Calc.ti1 = MultiID.TimerF() - Calc.ti0;
             if (MultiID.diagOn)
@@ -2404,9 +2404,9 @@ namespace MyNamespace
                 }
                 else
                 {
-                    int om0;
-                    om0 = GetPiPtr();
-                    Div1N(Common.nList[om0], 2, piO2);
+                    int piPtr;
+                    piPtr = GetPiPtr();
+                    Div1N(Common.nList[piPtr], 2, piO2);
                     MultiFD.DivF(qV, Common.nList[piO2], m4);
                     MultiFD.RIntF(m4);
                     MulN(m4, Common.nList[piO2], iW);
@@ -2589,7 +2589,7 @@ namespace MyNamespace
             }
             else
             {
-                bool sine;
+                bool sign;
                 int nEx;
                 int muL = Calc.fMC;
                 int muPM = MultiID.mMax;
@@ -2599,7 +2599,7 @@ namespace MyNamespace
                 MultiF xSq = new MultiF(Calc.fMC);
                 MultiF sum = new MultiF(Calc.fMC);
                 MultiF t = new MultiF(Calc.fMC);
-                sine = x.S;
+                sign = x.S;
                 MultiFD.SetToF(x, xSq);
                 xSq.S = false;
                 MultiFD.SetTo1F(1, k);
@@ -2665,7 +2665,7 @@ namespace MyNamespace
                 MultiFD.DoneF(xSq);
                 MultiFD.DoneF(sum);
                 MultiFD.DoneF(k);
-                Common.nList[zI].S = sine;
+                Common.nList[zI].S = sign;
             }
         }
 
@@ -4051,12 +4051,12 @@ namespace MyNamespace
                 }
                 if (i > 0 && i < MultiID.muDMax)
                 {
-                    Int32 ate = 10;
+                    Int32 p10 = 10;
                     for (j = 2; j <= i; j++)
                     {
-                        ate *= 10;
+                        p10 *= 10;
                     }
-                    RMul1N(ate, zI);
+                    RMul1N(p10, zI);
                 }
                 extraE = Common.nList[zI].C;
 
@@ -4520,12 +4520,12 @@ namespace MyNamespace
             }
             else
             {
-                Int32 ju;
-                Common.InitNAdd(1, "EiN-tI", out ju);
-                ExpN(x, ju);
-                sum = sum * (MultiF)Common.nList[ju];
+                Int32 tI;
+                Common.InitNAdd(1, "EiN-tI", out tI);
+                ExpN(x, tI);
+                sum = sum * (MultiF)Common.nList[tI];
                 Calc.SetToN(sum, zI);
-                Common.LDelete(ju);
+                Common.LDelete(tI);
             }
             MultiFD.DoneF(sum);
         }
@@ -4631,14 +4631,14 @@ namespace MyNamespace
                 }
                 else
                 {
-                    Int32 res2nL;
-                    Common.InitNAdd(1, "E1N-tI", out res2nL);
+                    Int32 tI;
+                    Common.InitNAdd(1, "E1N-tI", out tI);
                     igX.S = false;
-                    LnN(igX, res2nL);
+                    LnN(igX, tI);
                     howLoseB += sum.N;
-                    sum = sum + (MultiF)Common.nList[res2nL];
-                    PsiN(MultiFD.fOne, res2nL);
-                    sum = sum - (MultiF)Common.nList[res2nL];
+                    sum = sum + (MultiF)Common.nList[tI];
+                    PsiN(MultiFD.fOne, tI);
+                    sum = sum - (MultiF)Common.nList[tI];
                     howLoseB -= sum.N;
                     if (MultiID.diagOn)
                     {
@@ -4649,7 +4649,7 @@ namespace MyNamespace
                         sum.S = !sum.S;
                     }
                     Calc.SetToN(sum, zI);
-                    Common.LDelete(res2nL);
+                    Common.LDelete(tI);
                 }
                 MultiFD.DoneF(sum);
                 MultiFD.DoneF(igX);
@@ -4671,9 +4671,9 @@ namespace MyNamespace
             bool negOne = MultiFD.CompFF(x, MultiFD.fMOne) == 0;
             if (isOne || negOne)
             {
-                int navA = GetPiPtr();
+                int piPtr = GetPiPtr();
                 MultiF y = new MultiF(Calc.fMC);
-                bo = y | (MultiF)Common.nList[navA] * (MultiF)Common.nList[navA];
+                bo = y | (MultiF)Common.nList[piPtr] * (MultiF)Common.nList[piPtr];
 
                 if (isOne)
                 {
@@ -5060,14 +5060,14 @@ namespace MyNamespace
         {
             string nst;
             Int32 akW, wI, aK;
-            Int32 rm1p, nr3, qm6;
+            Int32 intD, cOff, fracD;
             int dG;
             string vA, qR;
             MultiF vR = new MultiF();
 
-            nr3 = 55;
-            rm1p = 0;
-            qm6 = 0;
+            cOff = 55;
+            intD = 0;
+            fracD = 0;
             dG = 0;
             if (outB == null)
             {
@@ -5089,12 +5089,12 @@ namespace MyNamespace
                 if (MultiID.EQ1SI(1, vR))
                 {
                     MultiID.WriteT(outB, outF, "1", ref tot, width);
-                    rm1p = 1;
+                    intD = 1;
                 }
                 else
                 {
                     MultiID.WriteSI(outB, outF, (MultiSI)vR, ref tot, width, false);
-                    rm1p = MultiID.nOutSI;
+                    intD = MultiID.nOutSI;
                 }
                 MultiFD.DoneF(vR);
             }
@@ -5129,7 +5129,7 @@ namespace MyNamespace
                 }
                 else
                 {
-                    shZ = (char)(wI + nr3);
+                    shZ = (char)(wI + cOff);
                     nst = shZ.ToString();
                 }
                 if (MultiID.muDpG > 0 && dG > 0 && dG % MultiID.muDpG == 0)
@@ -5138,13 +5138,13 @@ namespace MyNamespace
                 }
                 MultiID.WriteT(outB, outF, nst, ref tot, width);
                 dG++;
-                if (nst != "0" || rm1p + qm6 > 0)
+                if (nst != "0" || intD + fracD > 0)
                 {
-                    qm6++;
+                    fracD++;
                 }
             }
-            while (!MultiFD.ZTestF(l) && rm1p + qm6 < aK);
-            dG = rm1p + qm6;
+            while (!MultiFD.ZTestF(l) && intD + fracD < aK);
+            dG = intD + fracD;
             if (outF != null)
             {
                 MultiID.Write(outB, outF, "\n");
@@ -5158,7 +5158,7 @@ namespace MyNamespace
             qR = "";
             if (dG > MultiID.muLenD)
             {
-                qR = rm1p.ToString() + "." + qm6.ToString() + " Digits ";
+                qR = intD.ToString() + "." + fracD.ToString() + " Digits ";
             }
 
 
@@ -5186,13 +5186,13 @@ namespace MyNamespace
         public static void WriteFB(System.Windows.Forms.RichTextBox outB,
             System.IO.StreamWriter outF, MultiF z, ref int tot, Int32 width)
         {
-            Int32 fmbI;
+            Int32 bI;
             string nst, stE, uK;
             decimal dE;
             MultiF kF = new MultiF();
             bool xsp;
-            Int32 y, aK, qR;
-            Int32 tKD, fC;
+            Int32 y, aK, cOff;
+            Int32 nI, fC;
             Int32 wI;
             MultiF bsp = new MultiF(1);
 
@@ -5240,39 +5240,39 @@ namespace MyNamespace
             MultiF W = new MultiF(Calc.fMC);
             MultiFD.SetTo1F(MultiID.baseO, W);
 
-            Common.InitNAdd(6, "WriteFB-nI", out tKD);
-            Common.InitNAdd(1, "WriteFB-bI", out fmbI);
+            Common.InitNAdd(6, "WriteFB-nI", out nI);
+            Common.InitNAdd(1, "WriteFB-bI", out bI);
             y = kF.V[kF.N - 1].ToString().Length;
             dE = Decimal.Floor(
             (((Decimal)kF.C + (Decimal)kF.N - 1) * MultiID.muDMax + y)
             / (Decimal)Math.Log10(MultiID.baseO));
 
-            MultiFD.SetToDeF(dE, Common.nList[tKD]);
-            MultiFD.SetTo1F(MultiID.baseO, Common.nList[fmbI]);
+            MultiFD.SetToDeF(dE, Common.nList[nI]);
+            MultiFD.SetTo1F(MultiID.baseO, Common.nList[bI]);
             bool powOk = true;
             if (dE < 0)
             {
-                Common.nList[tKD].S = false;
-                RPowN(Common.nList[tKD], fmbI);
+                Common.nList[nI].S = false;
+                RPowN(Common.nList[nI], bI);
                 if (MultiID.muErr)
                 {
                     powOk = false;
                 }
                 else
                 {
-                    MultiFD.MulF(kF, Common.nList[fmbI], kF);
+                    MultiFD.MulF(kF, Common.nList[bI], kF);
                 }
             }
             else if (dE > 0)
             {
-                RPowN(Common.nList[tKD], fmbI);
+                RPowN(Common.nList[nI], bI);
                 if (MultiID.muErr)
                 {
                     powOk = false;
                 }
                 else
                 {
-                    MultiFD.DivF(kF, Common.nList[fmbI], kF);
+                    MultiFD.DivF(kF, Common.nList[bI], kF);
                 }
             }
             if (powOk)
@@ -5291,11 +5291,11 @@ namespace MyNamespace
                 MultiFD.ReSizeF(1, bsp);
                 if (MultiFD.fRound > 0)
                 {
-                    SetTo1N(MultiID.baseO, fmbI);
+                    SetTo1N(MultiID.baseO, bI);
                     MultiFD.SetTo1F(-aK + 1, bsp);
-                    RPowN(bsp, fmbI);
-                    RDiv1N(2, fmbI);
-                    MultiFD.RAddF(Common.nList[fmbI], kF);
+                    RPowN(bsp, bI);
+                    RDiv1N(2, bI);
+                    MultiFD.RAddF(Common.nList[bI], kF);
                 }
                 MultiFD.IntF(kF, bsp);
                 MultiFD.Get1F(out wI, bsp);
@@ -5314,16 +5314,16 @@ namespace MyNamespace
                 MultiFD.RFracF(kF);
 
                 fC = 0;
-                qR = 55;
+                cOff = 55;
                 uK = "";
-                Save1(ref uK, ref fC, wI, qR);
+                Save1(ref uK, ref fC, wI, cOff);
                 do
                 {
                     MultiFD.RMul1F(MultiID.baseO, kF);
                     MultiFD.IntF(kF, bsp);
                     MultiFD.RFracF(kF);
                     MultiFD.Get1F(out wI, bsp);
-                    Save1(ref uK, ref fC, wI, qR);
+                    Save1(ref uK, ref fC, wI, cOff);
                 }
                 while (fC < aK && !MultiFD.ZTestF(kF));
 
@@ -5387,8 +5387,8 @@ namespace MyNamespace
             MultiFD.DoneF(bsp);
             MultiFD.DoneF(W);
             MultiFD.DoneF(kF);
-            Common.LDelete(fmbI);
-            Common.LDelete(tKD);
+            Common.LDelete(bI);
+            Common.LDelete(nI);
             MultiFD.expanded = exT;
             Calc.fMC = fCT;
             MultiID.mMax = mMT;
