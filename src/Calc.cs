@@ -258,7 +258,7 @@ namespace MyNamespace
 			MultiID.WriteT(outB, outF, x.Nm + " =", ref tot, width);
                         if (outB == null) {MultiID.WriteTLn2(outB, outF, "", ref tot, width);}
                         else {MultiID.WriteT(outB, outF, " ", ref tot, width);}
-                        MultiFD.WriteF(outB, outF, (MultiF)x, ref tot, width);
+                        MultiFD.WriteF(outB, outF, x, ref tot, width);
                         return;
                 } // End of procfunction WriteNV
 
@@ -1383,7 +1383,7 @@ namespace MyNamespace
 					if (!Expression(ref st, tI))
 					{
 	                                Common.LDelete(tI); Common.ReportSin("Expression expected: " + fNc + "(|", ref st); return true;}
-	                                MultiFD.WriteF((MultiF)Common.nList[tI], ref tot); Common.LDelete(tI);
+	                                MultiFD.WriteF(Common.nList[tI], ref tot); Common.LDelete(tI);
 				    }
                                     if (st != "" && st[0] == ')') {Common.DelNPBls(ref st, 1);}}
 				}

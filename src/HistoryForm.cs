@@ -408,14 +408,14 @@ namespace MyNamespace
 			{
 				// Bold
 				labelCNumber.Font = new Font("Tahoma", 9.75F, 
-					((System.Drawing.FontStyle)((System.Drawing.FontStyle.Bold))), 
+					System.Drawing.FontStyle.Bold, 
 					System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			}
 			else
 			{
 				// Normal
 				labelCNumber.Font = new Font("Tahoma", 9.75F, 
-					((System.Drawing.FontStyle)((System.Drawing.FontStyle.Regular))), 
+					System.Drawing.FontStyle.Regular, 
 					System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			}
 

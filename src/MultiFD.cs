@@ -1387,7 +1387,7 @@ namespace MyNamespace
             if (rr != 0) ccL.N++;
             // The product's C is bL.C + aL.C + plG, summed in decimal. Outside the long range the
             // product is cleared and an error is written; muUnderflow is set for the low side.
-            decimal dS = (decimal)bL.C;
+            decimal dS = bL.C;
             dS += aL.C;
             dS += plG;
             if (dS > long.MaxValue)

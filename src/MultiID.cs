@@ -676,7 +676,7 @@ namespace MyNamespace
 			int k = (n - 1) / 2;
 			long hi = z.V[n - 1];
 			if ((n & 1) == 0) hi = hi * baseML + z.V[n - 2];
-			long s = (long)Math.Sqrt((double)hi);
+			long s = (long)Math.Sqrt(hi);
 			while (s * s > hi) s--;
 			while ((s + 1) * (s + 1) <= hi) s++;
 			MultiSI x = NewSI(k + 2), y = NewSI(n + 1), two = NewSI(1);

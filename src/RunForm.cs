@@ -1205,7 +1205,7 @@ namespace MyNamespace
 				" is Paused. OK to Resume?", Global.title, 	MessageBoxButtons.OK, MessageBoxIcon.Information);
 			buttonPause.Text = "Pause"; 
 			double tPause = MultiID.TimerF() - tSec; 
-			MultiID.time0 += (double)tPause;
+			MultiID.time0 += tPause;
 			Global.runTextIn.Focus();
 		}
 

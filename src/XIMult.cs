@@ -11,7 +11,7 @@ namespace MyNamespace
 		public static void FHTnLdn(int xN, int yN, out int n, out int ldn)
 		{
 			int t = 2 * Math.Max(xN, yN);
-			ldn = (int)Math.Ceiling(Math.Log((double)t, 2.0));
+			ldn = (int)Math.Ceiling(Math.Log(t, 2.0));
 			n = 1 << ldn;
 			if(n >= t + t)
 			   {

@@ -144,7 +144,7 @@ namespace MyNamespace
             page = 1;
             MultiID.WriteLn((RichTextBox)null, outF);
             MultiID.WriteLn2((RichTextBox)null, outF);
-            Decimal e10 = (Decimal)Common.nList[zI].C;
+            Decimal e10 = Common.nList[zI].C;
             e10 = MultiID.muDMax * (e10 + (Decimal)n) - (Decimal)leaD0N - 1;
             if (e10 >= 0)
             {
@@ -231,7 +231,7 @@ namespace MyNamespace
             }
             if (got % 50 != 0)
                 NewLine(outF, ref w, ref page);
-            e10 = (Decimal)Common.nList[zI].C;
+            e10 = Common.nList[zI].C;
             e10 = MultiID.muDMax * (e10 + (Decimal)n) - (Decimal)leaD0N - 1;
             if (e10 >= 0)
             {
@@ -838,7 +838,7 @@ namespace MyNamespace
                     MulN(MultiFD.fTwo, Common.nList[piPtr], tp);
                     RLnN(tp);
                     MulN(MultiFD.fHalf, Common.nList[tp], tp);
-                    kx = kx + (MultiF)Common.nList[tp];
+                    kx = kx + Common.nList[tp];
 
                     MultiF an = new MultiF(1);
                     an.V[0] = 2;
@@ -2256,7 +2256,7 @@ namespace MyNamespace
             MultiF d = new MultiF(2);
             Common.InitNAdd(1, "MSinN-tI", out tem);
             MultiF d3 = new MultiF(1);
-            tNN = 2.7242 + Math.Sqrt((Double)(Calc.fMC * MultiID.muDMax)) * 0.5;
+            tNN = 2.7242 + Math.Sqrt(Calc.fMC * MultiID.muDMax) * 0.5;
 
             Common.LFind("MSinNN", out j);
             if (j != 0)
@@ -2675,7 +2675,7 @@ namespace MyNamespace
             int tem, j;
             Double tNN;
             bool sn = x.S;
-            tNN = 1.5832 + Math.Sqrt((Double)(Calc.fMC * MultiID.muDMax)) * 0.22;
+            tNN = 1.5832 + Math.Sqrt(Calc.fMC * MultiID.muDMax) * 0.22;
 
             Common.LFind("MATanNN", out j);
             if (j != 0)
@@ -3147,7 +3147,7 @@ namespace MyNamespace
                     Common.InitNAdd(1, "GamLN-tI", out tem);
                     GamUC(a, x, r);
                     GamNF(a, tem);
-                    bo = r | (MultiF)Common.nList[tem] - r;
+                    bo = r | Common.nList[tem] - r;
                     Common.LDelete(tem);
                 }
                 Calc.NormNM(r);
@@ -3203,7 +3203,7 @@ namespace MyNamespace
                     Common.InitNAdd(1, "GamLN-tI", out tem);
                     GamLS(a, x, r);
                     GamNF(a, tem);
-                    bo = r | (MultiF)Common.nList[tem] - r;
+                    bo = r | Common.nList[tem] - r;
                     Common.LDelete(tem);
                 }
                 else
@@ -3284,7 +3284,7 @@ namespace MyNamespace
 
                         Common.InitNAdd(1, "GamUC-tI", out tempLn);
                         LnN(x, tempLn);
-                        bo = aP | a * (MultiF)Common.nList[tempLn] - x;
+                        bo = aP | a * Common.nList[tempLn] - x;
                         ExpN(aP, tempLn);
                         MultiFD.MulF(tem2, Common.nList[tempLn], z);
                         Common.LDelete(tempLn);
@@ -3358,7 +3358,7 @@ namespace MyNamespace
 
                         Common.InitNAdd(1, "GamLS-tI", out tN);
                         LnN(x, tN);
-                        bo = d | a * (MultiF)Common.nList[tN] - x;
+                        bo = d | a * Common.nList[tN] - x;
                         ExpN(d, tN);
                         MultiFD.MulF(s, Common.nList[tN], z);
                         Common.LDelete(tN);
@@ -3538,9 +3538,9 @@ namespace MyNamespace
                 Common.InitNAdd(1, "BetaCN-t2I", out tem);
                 /* Calculate denominator*/
                 GamN(xPlusY, tem);
-                bo = xPlusY | (MultiF)Common.nList[tem];
+                bo = xPlusY | Common.nList[tem];
                 GamN(x, tem);
-                xPlusY = xPlusY * (MultiF)Common.nList[tem];
+                xPlusY = xPlusY * Common.nList[tem];
                 GamN(numerator, tem);
                 xPlusY.S = sign1;
                 DivN(xPlusY, Common.nList[tem], zI);
@@ -3555,7 +3555,7 @@ namespace MyNamespace
                 int tem;
                 Common.InitNAdd(1, "BetaCN-tI", out tem);
                 BinoGN(xPlusY, m, tem);
-                bo = xPlusY | x * (MultiF)Common.nList[tem];
+                bo = xPlusY | x * Common.nList[tem];
                 InvN(xPlusY, zI);
                 Common.LDelete(tem);
                 MultiFD.DoneF(m);
@@ -3663,10 +3663,10 @@ namespace MyNamespace
                         Common.InitNAdd(1, "BinoGN-t2I", out tem2);
                         GamNF(tem1, tem2);
                         MultiF res = new MultiF(Calc.fMC);
-                        bo = res | (MultiF)Common.nList[temp] / (MultiF)Common.nList[tem2];
+                        bo = res | Common.nList[temp] / Common.nList[tem2];
                         bo = tem1 | y + 1;
                         GamNF(tem1, tem2);
-                        res /= (MultiF)Common.nList[tem2];
+                        res /= Common.nList[tem2];
                         Calc.SetToN(res, zI);
                         Common.nList[zI].S = Common.nList[zI].S ^ xNeg;
                         MultiFD.DoneF(res);
@@ -3910,7 +3910,7 @@ namespace MyNamespace
             /* Returns exp(x) or exp(x)-1 */
             int t, i;
             Double muR;
-            muR = 3.418 + Math.Sqrt((Double)(Calc.fMC * MultiID.muDMax)) * 0.9;
+            muR = 3.418 + Math.Sqrt(Calc.fMC * MultiID.muDMax) * 0.9;
 
             Common.LFind("MExpLNN", out t);
             if (t != 0)
@@ -4215,7 +4215,7 @@ namespace MyNamespace
             /* Returns ln(1 + y) or ln(y) */
             int j;
             Double tNN;
-            tNN = 0.6795 + Math.Sqrt((Double)(Calc.fMC * MultiID.muDMax)) * 0.24;
+            tNN = 0.6795 + Math.Sqrt(Calc.fMC * MultiID.muDMax) * 0.24;
 
             Common.LFind("MLnLNN", out j);
             if (j != 0)
@@ -4348,7 +4348,7 @@ namespace MyNamespace
             /* This makes many calculations easier later on */
             if (Common.nList[u].V[Common.nList[u].N - 1] == 1)
             {
-                exs = (Decimal)Common.nList[u].C;
+                exs = Common.nList[u].C;
                 exs += Common.nList[u].N - 1;
                 exs *= MultiID.muDMax;
                 Common.nList[u].C = 1 - Common.nList[u].N;
@@ -4523,7 +4523,7 @@ namespace MyNamespace
                 Int32 tI;
                 Common.InitNAdd(1, "EiN-tI", out tI);
                 ExpN(x, tI);
-                sum = sum * (MultiF)Common.nList[tI];
+                sum = sum * Common.nList[tI];
                 Calc.SetToN(sum, zI);
                 Common.LDelete(tI);
             }
@@ -4636,9 +4636,9 @@ namespace MyNamespace
                     igX.S = false;
                     LnN(igX, tI);
                     howLoseB += sum.N;
-                    sum = sum + (MultiF)Common.nList[tI];
+                    sum = sum + Common.nList[tI];
                     PsiN(MultiFD.fOne, tI);
-                    sum = sum - (MultiF)Common.nList[tI];
+                    sum = sum - Common.nList[tI];
                     howLoseB -= sum.N;
                     if (MultiID.diagOn)
                     {
@@ -4673,7 +4673,7 @@ namespace MyNamespace
             {
                 int piPtr = GetPiPtr();
                 MultiF y = new MultiF(Calc.fMC);
-                bo = y | (MultiF)Common.nList[piPtr] * (MultiF)Common.nList[piPtr];
+                bo = y | Common.nList[piPtr] * Common.nList[piPtr];
 
                 if (isOne)
                 {
@@ -5093,7 +5093,7 @@ namespace MyNamespace
                 }
                 else
                 {
-                    MultiID.WriteSI(outB, outF, (MultiSI)vR, ref tot, width, false);
+                    MultiID.WriteSI(outB, outF, vR, ref tot, width, false);
                     intD = MultiID.nOutSI;
                 }
                 MultiFD.DoneF(vR);
