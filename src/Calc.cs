@@ -23,7 +23,7 @@ namespace MyNamespace
                    if (iMaxDigits < 49) {iMaxDigits = 49;}
                    int temp = 1 + (iMaxDigits - 1)/MultiID.muDMax;
                    Common.nMax = Math.Min(temp, MultiID.muNMax);
-                   Calc aCalc = new Calc();
+                   new Calc();
                 }
 
 	        public Calc() // All defaults, standard constructor
@@ -33,9 +33,9 @@ namespace MyNamespace
 
                    Common.quiet = true; // no initial messages in this block
 
-                   MultiID mID = new MultiID();
+                   new MultiID();
 
-                   MultiFD FD = new MultiFD();
+                   new MultiFD();
 
                    MultiID.muDMax = 8; // Integer digit storage is limited to 8 decimal digits
                    MultiID.muNMax = 33554600/MultiID.muDMax; // Limit on number of ints
@@ -89,11 +89,11 @@ namespace MyNamespace
                    nL = Environment.NewLine;
                    bernPrev = new MultiF(4);
 
-                   Common xyz = new Common();
-                   FHTMult fFHT = new FHTMult();
-                   XIMult sWa = new XIMult();
-                   MultiPi mP = new MultiPi();
-                   XPCalLst xPCLst = new XPCalLst();
+                   new Common();
+                   new FHTMult();
+                   new XIMult();
+                   new MultiPi();
+                   new XPCalLst();
 
 		   Common.running = true;
                    Common.quiet = false;
@@ -628,7 +628,6 @@ namespace MyNamespace
 			{
                                 if (st == "") {return true;} // End of expression ...
 				string S1 = st.Substring(0, 1);
-				string S2 = ""; if (st.Length > 1) {S2 = st.Substring(0, 2);} // Up to two chars
 
 				if (S1 != "+" && S1 != "-" && S1 != "|")
 				  {return true;} // Done...
@@ -686,8 +685,7 @@ namespace MyNamespace
 
                  if (fMC < 34/MultiID.muDMax + 1)
                  {
-                        int x = 0;
-                        RRanN(x); return;}
+                        RRanN(0); return;}
 
                         Common.LFindAdd("RN", out tI); RRanN(tI);
                         SetToII(tI, zI);
@@ -1095,7 +1093,7 @@ namespace MyNamespace
                   MultiID.Write((RichTextBox)null, outF, MultiFD.fTn*MultiID.muDMax + " T;  ");
                   MultiID.Write((RichTextBox)null, outF, MultiID.muDpG + " G;  ");
 		  if (MultiFD.fRound == 0) {sN = "V;  ";} else {sN = "U;  ";}
-		  MultiID.Write((RichTextBox)null, outF, "" + sN);
+		  MultiID.Write((RichTextBox)null, outF, sN);
                   if (degMode) {sN = "D";} else {sN = "E";}
 		  MultiID.WriteLn((RichTextBox)null, outF, sN);
 
@@ -1679,7 +1677,7 @@ namespace MyNamespace
                    {
                       MultiID.fMB.M = ni;
                       try {MultiID.fMB.V = new int[ni + 1];}
-                      catch (Exception Ex) {string S = "SetFMB"; Common.ReportError(S, Ex.Message +
+                      catch (Exception Ex) {Common.ReportError("SetFMB", Ex.Message +
                        ", M = " + ni + ", FMB set to zero"); MultiID.muErr = true; MultiID.DoneSI(MultiID.fMB); return;}
                    }
 
@@ -1802,7 +1800,7 @@ namespace MyNamespace
 
 		          else if (S == "$")
 			  {RunForm.ClearOutput();
-			  Calc test = new Calc();} // Restart
+			  new Calc();} // Restart
 
                           else if (S == ">")
 				{CalWriteConfig();}

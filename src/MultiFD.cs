@@ -96,9 +96,6 @@ namespace MyNamespace
 
             fOne = new MultiF(1);
 
-            fP25 = new MultiF(1);
-            ValueF("0.25", out nL, fP25);
-
             fP75 = new MultiF(1);
             ValueF("0.75", out nL, fP75);
 
@@ -896,7 +893,7 @@ namespace MyNamespace
 
         public static void WriteFixed(RichTextBox outB, StreamWriter outF, MultiF z, ref int tot, int width)
         {
-            int j, k, L;
+            int j, L;
             int did, didF, didZ = 0;
             string st;
             // Prints z without an exponent. WriteF calls this only when N + C and -C are both at
@@ -1009,7 +1006,6 @@ namespace MyNamespace
             bool fix;
             const int mxDg = 60;
             int n;
-            string output;
             // A width of zero takes a default: mxDg when there is no RichTextBox, 80 otherwise.
             if (width == 0)
             {
@@ -1127,16 +1123,14 @@ namespace MyNamespace
                                     // long mantissas break at the line width.
                                     if (cc.Length >= (width - tot % width))
                                     {
-                                        output = cc;
-                                        MultiID.WriteT(outB, outF, output, ref tot, width);
+                                        MultiID.WriteT(outB, outF, cc, ref tot, width);
                                         cc = "";
                                     }
                                 }
                                 cc += st.Substring(j - 1, 1);
                                 if (cc.Length >= (width - tot % width))
                                 {
-                                    output = cc;
-                                    MultiID.WriteT(outB, outF, output, ref tot, width);
+                                    MultiID.WriteT(outB, outF, cc, ref tot, width);
                                     cc = "";
                                 }
                                 j++;
@@ -1148,8 +1142,7 @@ namespace MyNamespace
                             MultiID.MuInterrupt();
                             if (MultiID.muAbort) m = zT.N;
                         } // end of loop for each mult.
-                        output = cc;
-                        MultiID.WriteT(outB, outF, output, ref tot, width);
+                        MultiID.WriteT(outB, outF, cc, ref tot, width);
 
                         // This is the decimal exponent of the first printed character: muDMax
                         // places per digit up to the top of zT, less the leading zeros and one.
@@ -1309,8 +1302,6 @@ namespace MyNamespace
         public static void MulSlowF(MultiF x, MultiF y, MultiF z)
         { // Original multiple precision multiplication
             MultiID.TimerF();
-            int m = x.N;/* size of sequence x */
-            int n = y.N; /* size of sequence y */
             int i, j, plG, ccIP = 0, kk;
             long c;
             int rr = 0;

@@ -1239,8 +1239,7 @@ namespace MyNamespace
 				// The DateTimePicker is used only to get the current time for the closing log
 				// line.
 				DateTimePicker tWork = new DateTimePicker();
-				string wo = tWork.Value.ToString();
-				MultiID.WriteLn("Log file "+Common.logFile+" Closed "+wo);
+				MultiID.WriteLn("Log file "+Common.logFile+" Closed "+tWork.Value.ToString());
 				MultiID.WriteLn( null, MultiID.outL );
 				MultiID.outL.Close();
 				MultiID.logg = false;

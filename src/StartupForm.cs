@@ -212,7 +212,7 @@ namespace MyNamespace
 		[STAThread]
 		static void Main(string[] args)
 		{
-			Global x = new Global();
+			new Global();
 			string st;
 			int i;
 
@@ -229,7 +229,6 @@ namespace MyNamespace
 				   }
 				Global.command = Global.command + " " + st;
 			   }
-			 st = "";
 
 			Global.parmsDone = (Global.command == "");
 			StartupForm fm = new StartupForm();

@@ -608,7 +608,7 @@ namespace MyNamespace
             MultiFD.MulF(y, MultiFD.fHalf, y);
 
             PowN(y, z, u);
-            MultiFD.DivF(Common.nList[u], (r5), y);
+            MultiFD.DivF(Common.nList[u], r5, y);
             y = y + MultiFD.fHalf;
             MultiFD.IntF(y, r5);
             if (x.S)
@@ -977,13 +977,9 @@ namespace MyNamespace
                 {
                     N1 = 300;
                 }
-                MultiF tN = new MultiF(1);
-                bo = tN | N1;
 
                 int n2 = 4 * N1 + 1;
                 MultiF k = new MultiF(1);
-                MultiF kmax = new MultiF(1);
-                bo = kmax | n2;
                 bo = I1p | 0;
                 MultiID.ADiag("BetaNF: n = " + N1);
                 a.S = !a.S;
@@ -1068,9 +1064,7 @@ namespace MyNamespace
                 MultiFD.DoneF(I1);
                 MultiFD.DoneF(g);
                 MultiFD.DoneF(c);
-                MultiFD.DoneF(kmax);
                 MultiFD.DoneF(k);
-                MultiFD.DoneF(tN);
                 I1p += 1;
                 if (flag1)
                 {
@@ -1138,7 +1132,6 @@ namespace MyNamespace
                 bo = n | 1;
                 bo = n3p1 | 3;
                 bo = x2 | x * x;
-                int l = 1;
                 while (true)
                 {
                     MultiID.MuInterrupt();
@@ -1159,7 +1152,6 @@ namespace MyNamespace
                     }
                     n += 1;
                     n3p1 += 2;
-                    l++;
                 }
                 if (MultiID.muAbort || MultiID.muErr)
                 {
@@ -1487,11 +1479,9 @@ namespace MyNamespace
                             MultiFD.RAdd1F(1, muL);
                         }
                     }
-                    String k;
 
-                    k = rD.ToString();
                     Int32 zD;
-                    MultiFD.ValueF(k, out zD, Common.nList[zI]);
+                    MultiFD.ValueF(rD.ToString(), out zD, Common.nList[zI]);
                     MultiFD.DivF(MultiFD.fOne, Common.nList[zI], Common.nList[zI]);
                     double cI, fC, wE;
                     if (mX != 0)
@@ -3507,13 +3497,13 @@ namespace MyNamespace
             bool xNeg = ((x.C >= 0) && x.S) || MultiFD.ZTestF(x);
             bool yNeg = ((y.C >= 0) && y.S) || MultiFD.ZTestF(y);
             bool xPyNeg = ((xPlusY.C >= 0) && xPlusY.S) || MultiFD.ZTestF(xPlusY);
-            if ((!xNeg && !yNeg && xPyNeg) == true)
+            if (!xNeg && !yNeg && xPyNeg)
             {
                 Calc.ClearN(zI);
             }
 
             /* Don't know how to handle negative infinity */
-            else if (((xNeg || yNeg) && !xPyNeg) || (xNeg && yNeg == true))
+            else if (((xNeg || yNeg) && !xPyNeg) || (xNeg && yNeg))
             {
                 MultiID.MuWriteErr("BetcC(x' y) error: BetaC is infinite");
                 Calc.ClearN(zI);
@@ -4362,8 +4352,7 @@ namespace MyNamespace
                     RMul1N(10, u);
                     exs -= 1;
                 }
-                Decimal junk = (Decimal)Common.nList[u].C;
-                exs += (junk + Common.nList[u].N) * MultiID.muDMax;
+                exs += ((Decimal)Common.nList[u].C + Common.nList[u].N) * MultiID.muDMax;
                 Common.nList[u].C = -Common.nList[u].N;
             }
             MLnLN(Common.nList[u], false, zI);
@@ -4487,7 +4476,6 @@ namespace MyNamespace
             bo = fact | 1;
             bo = t2 | x;
             bo = sum | 0;
-            Int32 N1 = 0;
             while (true)
             {
                 MultiID.MuInterrupt();
@@ -4507,7 +4495,6 @@ namespace MyNamespace
                 n += 1;
                 fact *= n;
                 t2 *= x;
-                N1++;
             }
             MultiFD.DoneF(resS);
             MultiFD.DoneF(t1);
@@ -4535,7 +4522,6 @@ namespace MyNamespace
             /* returns Exponential Integral of (x)*/
             int extra = 0;
             long howLoseB = 0;
-            int n;
             MultiF igX;
 
             if (MultiFD.ZTestF(x))
@@ -4593,7 +4579,6 @@ namespace MyNamespace
                 bo = t1 | igX;
                 bo = t2 | 1;
                 bo = sum | igX;
-                n = 2;
                 while (true)
                 {
                     MultiID.MuInterrupt();
@@ -4617,7 +4602,6 @@ namespace MyNamespace
                     {
                         break;
                     }
-                    n++;
                 }//End of while
                 MultiFD.DoneF(res);
                 MultiFD.DoneF(res2);
@@ -5116,7 +5100,6 @@ namespace MyNamespace
             }
             aK = Math.Min(aK, MultiID.maxDis);
             aK = Math.Max(aK, 2);
-            char shZ;
             do
             {
                 MultiFD.RMul1F(MultiID.baseO, l);
@@ -5129,8 +5112,7 @@ namespace MyNamespace
                 }
                 else
                 {
-                    shZ = (char)(wI + cOff);
-                    nst = shZ.ToString();
+                    nst = ((char)(wI + cOff)).ToString();
                 }
                 if (MultiID.muDpG > 0 && dG > 0 && dG % MultiID.muDpG == 0)
                 {
@@ -5422,7 +5404,6 @@ namespace MyNamespace
                 }
             }
             stE = stE + isBC;
-            isBC = "";
         }
 
         static void Save1(ref string st, ref Int32 did, int d, Int32 k)
