@@ -304,7 +304,7 @@ namespace MyNamespace
                         double gDb; int fMCB;
 			fMCB = fMC;
 
-                        MultiFD.GetDbInF(out gDb, 0.0, 2.147483647e9, Common.nList[zI]);
+                        MultiFD.GetDbInF(out gDb, 0.0, Int32.MaxValue, Common.nList[zI]);
                         gDb = 1 + (gDb - 1)/MultiID.muDMax;
                         fMC = (int)gDb;
 
@@ -1148,7 +1148,6 @@ namespace MyNamespace
 
                 } // End of procedure CalWriteConfig
 
-                // --- Table entry: Enter procedurally ---
 
                 public static bool AProcedure(ref string st, ref int resSav, ref string fName)
                 {
@@ -1688,7 +1687,7 @@ namespace MyNamespace
 
                 public static void CalExxLrn(int zI) // Exx(nn)
                 { double gDb;
-                        MultiFD.GetDbInF(out gDb, 0.0, 2.147483647e9, Common.nList[zI]);
+                        MultiFD.GetDbInF(out gDb, 0.0, Int32.MaxValue, Common.nList[zI]);
                         Common.exX = (int)gDb;
                         return;
 

@@ -8,7 +8,6 @@
  * because it sets these values and builds the shared constants.
  */
 using System;
-using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
 
@@ -58,8 +57,6 @@ namespace MyNamespace
         /// constant is made.
         /// </summary>
         public MultiFD()
-            :// Constructor
-            base()
         {
             int nL;
             fRound = MultiID.baseM / 2; /* default setting */
@@ -1487,7 +1484,7 @@ namespace MyNamespace
             if ((x.N + x.C) <= 2)
                 GetDbF(out jL, x);
             else jL = 2147483648.0; // So it gives an error.
-            if (jL > 2147483647.0)
+            if (jL > int.MaxValue)
             {
                 MultiID.MuWriteErr("Number too large for factorial function");
                 ClearF(z);

@@ -18,7 +18,7 @@ namespace MyNamespace
 		// Digit storage. Calc and the MultiFD constructor read these before Calc sets anything,
 		// so they start at the values for 8 decimal digits per base-baseM digit.
 		public static int muDMax = 8; // decimal digits per base-baseM digit
-		public static int muNMax = 33554600 / 8; // largest number of digits
+		public static int muNMax = 33554600 / muDMax; // largest number of digits
 		public static int mMax; // largest size of a stored number, set by Calc
 		public static int muDpG = 5; // digits per comma group, 0 for none
 		public static int maxDis = 1001; // most decimal characters shown after the point
@@ -27,8 +27,8 @@ namespace MyNamespace
 		public static int baseO = 10; // output base
 		public static int baseM = 100000000; // 10^muDMax
 		public static int baseMr = 10000; // 10^(muDMax/2), the FHT works on half digits
-		public static long baseML = 100000000L; // baseM as a long
-		public static int maxDigit = 100000000 - 1; // baseM-1, modulus of the digit-sum check
+		public static long baseML = baseM; // baseM as a long
+		public static int maxDigit = baseM - 1; // baseM-1, modulus of the digit-sum check
 		public static bool debug;
 		public static bool diagOn;
 		public static bool timeIt;

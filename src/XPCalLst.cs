@@ -1441,7 +1441,7 @@ namespace MyNamespace
                 {
                     mX = 2147483648.0;
                 }
-                if (Math.Abs(mX) > 2147483647.0)
+                if (Math.Abs(mX) > int.MaxValue)
                 {
                     MultiID.MuWriteErr("Number too large for gamma function");
                     Calc.ClearN(zI);
@@ -1612,9 +1612,9 @@ namespace MyNamespace
                 dbl = (double)Calc.fMC * MultiID.muDMax;
                 double dbl2;
                 dbl2 = Math.Pow(dbl, 1.5) / 13 + 1;
-                if (dbl2 > 2147483647.0)
+                if (dbl2 > int.MaxValue)
                 {
-                    dbl2 = 2147483647.0;
+                    dbl2 = int.MaxValue;
                 }
                 int nJ = (int)dbl2;
                 int tL = (int)(0.6 * dbl + 20);
@@ -5034,7 +5034,7 @@ namespace MyNamespace
         public static void CalSFTn(Int32 zI)
         {
             Double muR;
-            MultiFD.GetDbInF(out muR, 0.0, 2147483647.0, Common.nList[zI]);
+            MultiFD.GetDbInF(out muR, 0.0, int.MaxValue, Common.nList[zI]);
             muR = 1 + Math.Floor((muR - 1) / MultiID.muDMax);
             MultiFD.fTn = (Int32)muR;
             Calc.CheckNMax();
