@@ -1148,7 +1148,6 @@ namespace MyNamespace
 
                 } // End of procedure CalWriteConfig
 
-
                 public static bool AProcedure(ref string st, ref int resSav, ref string fName)
                 {
 			int L;

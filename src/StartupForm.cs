@@ -316,8 +316,8 @@ namespace MyNamespace
 
 		private void buttonRunCalc()
 		{
-			int iMaxDigits     = Convert.ToInt32(textBoxMaxDigits.Text); 
-			int iMComs   = Convert.ToInt32(textBoxMaxCommands.Text);
+			int iMaxDigits = Convert.ToInt32(textBoxMaxDigits.Text); 
+			int iMComs     = Convert.ToInt32(textBoxMaxCommands.Text);
 			Hide();
 			RunForm runForm = new RunForm();
 			runForm.Show();
